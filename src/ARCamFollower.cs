@@ -1,0 +1,56 @@
+using UnityEngine;
+
+/// <summary>
+/// Drives a game camera from an AR camera's pose and projection, restoring the original state on
+/// Stop.
+/// </summary>
+public class ARCamFollower : MonoBehaviour
+{
+    [SerializeField]
+    private Camera arCam;
+    public float cameraScale = 1;
+
+    private Transform follower;
+    private Camera followerCam;
+    
+    private Matrix4x4 originalProjMatrix;
+
+    private Vector3 originialPos;
+
+    /// <summary>
+    /// Records the follower's starting position and projection so Stop can restore them; must be
+    /// called before Update runs.
+    /// </summary>
+    public void Setup(Transform followingCamTransform, Camera followingCam)
+    {
+        follower = followingCamTransform;
+        followerCam = followingCam;
+        
+        originialPos = followingCamTransform.transform.position;
+        originalProjMatrix = followingCam.projectionMatrix;
+    }
+
+    private void Update()
+    {
+        // The AR position is divided by cameraScale, so a scale of 2 moves the follower half as
+        // far; a zero scale gives infinite coordinates.
+        Vector3 p = 1 / cameraScale * arCam.transform.position;
+        follower.transform.localPosition = p;
+        follower.transform.localRotation = arCam.transform.localRotation;
+
+        followerCam.projectionMatrix = arCam.projectionMatrix;
+    }
+
+    /// <summary>
+    /// Rotation is reset to identity, not to any saved value, and the component disables itself so
+    /// Update stops overwriting the camera.
+    /// </summary>
+    public void Stop()
+    {
+        follower.transform.localPosition = originialPos;
+        follower.transform.localRotation = Quaternion.identity;
+        enabled = false;
+
+        followerCam.projectionMatrix = originalProjMatrix;
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Outcome of one game: score, currency won, and whether it was doubled.
+/// </summary>
+public class GameResultcorecon {
+	public int score;
+	public int currencyWon;
+	public bool doubled;
+}

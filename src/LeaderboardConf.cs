@@ -1,0 +1,5 @@
+[System.Serializable]
+public class LeaderboardConf {
+	public LeaderboardAppId appId;
+	public string plateformId;
+}
