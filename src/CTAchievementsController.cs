@@ -30,6 +30,7 @@ public class CTAchievementsController : AchievementsControllerBase
 		appController.onLevelChanged.AddListener(OnLevelChanged);
 		appController.onBestScoreChanged.AddListener(OnBestScoreChanged);
 
+		daysOfPlayController.Data = appController.savedDataController.SavedData.consecutiveDays;
 		daysOfPlayController.onConsecutivesDaysUpdated.AddListener(OnConsecutivesDaysUpdated);
 
 		// Pushes the current values once at hook-up, so value-type achievements match the saved

@@ -541,7 +541,7 @@ public class CoreController : MonoBehaviour
 		{
 			this.CreateBasicSection();
 		}
-		this.levelPreviousSection.Add(this.CurrentSection);
+		this.levelPreviousSection.Add(this.currentSectionPrefab);
 	}
 
 	private Section DrawSection(List<SectionPoolElem> pool)

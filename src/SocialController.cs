@@ -66,6 +66,8 @@ public class SocialController : MonoBehaviour
     {
         Debug.Log("Social auth result " + success);
         OnAuthChanged.Invoke();
+        if (success)
+            Social.Active.LoadAchievements(LoadAchievementsCallback);
     }
 
     public void Logout()
@@ -110,6 +112,7 @@ public class SocialController : MonoBehaviour
             Debug.LogWarning("ShowLeaderboard no conf, or no active social platform");
             return;
         }
+        Social.Active.ShowLeaderboardUI();
     }
 
     public void ShowAllLeaderboards()

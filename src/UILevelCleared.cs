@@ -1,9 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
-using TORVEVIK.UnityToolkit;
-using TORVEVIK.UnityToolkit.UI;
+using OHM.UnityToolkit;
+using OHM.UnityToolkit.UI;
 using UnityEngine;
-using TORVEVIK.UnityToolkit.Localization;
+using OHM.UnityToolkit.Localization;
 using System;
 
 public class UILevelCleared : MonoBehaviour

@@ -2,9 +2,9 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
-using TORVEVIK.UnityToolkit;
-using TORVEVIK.UnityToolkit.Localization;
-using TORVEVIK.UnityToolkit.UI;
+using OHM.UnityToolkit;
+using OHM.UnityToolkit.Localization;
+using OHM.UnityToolkit.UI;
 
 public class UILockedSkin : UIMenu
 {

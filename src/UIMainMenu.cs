@@ -1,6 +1,6 @@
-using TORVEVIK.UnityToolkit;
-using TORVEVIK.UnityToolkit.Localization;
-using TORVEVIK.UnityToolkit.UI;
+using OHM.UnityToolkit;
+using OHM.UnityToolkit.Localization;
+using OHM.UnityToolkit.UI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,6 @@
 using System;
 using TORVEVIK.Network;
-using TORVEVIK.UnityToolkit.Pooling;
+using OHM.UnityToolkit.Pooling;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;

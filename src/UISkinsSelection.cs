@@ -1,4 +1,4 @@
-using TORVEVIK.UnityToolkit.Pooling;
+using OHM.UnityToolkit.Pooling;
 using UnityEngine;
 
 public class UISkinsSelection : UIMenu

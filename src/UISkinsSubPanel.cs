@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
-using TORVEVIK.UnityToolkit;
-using TORVEVIK.UnityToolkit.Pooling;
+using OHM.UnityToolkit;
+using OHM.UnityToolkit.Pooling;
+using OHM.UnityToolkit.UI;
 using UnityEngine;
 
 public abstract class UISkinsSubPanel<SkinDefType, SlotType> : UISkinsSubPanelBase
@@ -116,7 +117,7 @@ public abstract class UISkinsSubPanel<SkinDefType, SlotType> : UISkinsSubPanelBa
 		// A bad key or format is logged and the previous text stays.
 		try
 		{
-			countText.text = string.Format(UniqueInstance<TORVEVIK.UnityToolkit.Localization.LocalizationManager>.Instance.Localize(countLocKey),
+			countText.text = string.Format(UniqueInstance<OHM.UnityToolkit.Localization.LocalizationManager>.Instance.Localize(countLocKey),
 				numUnlocked,
 				numSlots);
 		}

@@ -1,0 +1,29 @@
+/// <summary>
+/// What an achievement counts. The numbers are saved, so they must not change. Each challenge group
+/// takes its own value from CHALLENGE_GLOBAL_BEGIN to CHALLENGE_GLOBAL_END inclusive; no other type
+/// may fall in that range.
+/// </summary>
+public enum CTAchievementType
+{
+	TOTAL_BALLS_LAUNCHED = 0,
+	TOTAL_EXTRA_BALLS_LAUNCHED = 1,
+	TOTAL_GAME_COUNT = 2,
+	SECOND_CHANCES_USED = 3,
+	BEST_SCORE = 4,
+	BEST_LEVEL = 5,
+	CONSECUTIVE_DAYS_OF_PLAY = 6,
+	CHALLENGE_COUNT_TOTAL = 7,
+
+	CHALLENGE_GLOBAL_BEGIN = 100,
+	CHALLENGE_GLOBAL_1 = 101,
+	CHALLENGE_GLOBAL_2 = 102,
+	CHALLENGE_GLOBAL_3 = 103,
+	CHALLENGE_GLOBAL_4 = 104,
+	CHALLENGE_GLOBAL_5 = 105,
+	CHALLENGE_GLOBAL_6 = 106,
+	CHALLENGE_GLOBAL_7 = 107,
+	CHALLENGE_GLOBAL_8 = 108,
+	CHALLENGE_GLOBAL_9 = 109,
+	CHALLENGE_GLOBAL_10 = 110,
+	CHALLENGE_GLOBAL_END = 111
+}

@@ -1,0 +1,163 @@
+// Stand-in for the engine's 3D vector: a float x/y/z value type with the engine's operations.
+using System;
+using System.Globalization;
+
+namespace UnityEngine {
+	[Serializable]
+	public struct Vector3 : IEquatable<Vector3> {
+		public const float kEpsilon = 0.00001f;
+
+		public float x;
+		public float y;
+		public float z;
+
+		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+		public Vector3(float x, float y) { this.x = x; this.y = y; this.z = 0f; }
+
+		public float this[int index] {
+			get {
+				switch (index) {
+					case 0: return x;
+					case 1: return y;
+					case 2: return z;
+					default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
+				}
+			}
+			set {
+				switch (index) {
+					case 0: x = value; break;
+					case 1: y = value; break;
+					case 2: z = value; break;
+					default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
+				}
+			}
+		}
+
+		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
+		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
+		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
+		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
+		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
+		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
+		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
+		public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
+
+		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
+		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
+
+		// A vector too small to normalize gives zero.
+		public Vector3 normalized {
+			get {
+				float m = magnitude;
+				return m > kEpsilon ? this / m : zero;
+			}
+		}
+
+		public void Normalize() { this = normalized; }
+		public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
+		public void Scale(Vector3 scale) { x *= scale.x; y *= scale.y; z *= scale.z; }
+
+		public static Vector3 Normalize(Vector3 value) { return value.normalized; }
+		public static float Magnitude(Vector3 v) { return v.magnitude; }
+		public static float SqrMagnitude(Vector3 v) { return v.sqrMagnitude; }
+		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
+
+		public static Vector3 Cross(Vector3 a, Vector3 b) {
+			return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+		}
+
+		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
+		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+		public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
+		public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
+
+		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
+
+		public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) {
+			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
+		}
+
+		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta) {
+			Vector3 d = target - current;
+			float dist = d.magnitude;
+			if (dist <= maxDistanceDelta || dist == 0f) return target;
+			return current + d / dist * maxDistanceDelta;
+		}
+
+		public static Vector3 ClampMagnitude(Vector3 vector, float maxLength) {
+			float sq = vector.sqrMagnitude;
+			if (sq > maxLength * maxLength) return vector / (float)Math.Sqrt(sq) * maxLength;
+			return vector;
+		}
+
+		public static Vector3 Project(Vector3 vector, Vector3 onNormal) {
+			float sq = Dot(onNormal, onNormal);
+			if (sq < Mathf.Epsilon) return zero;
+			return onNormal * (Dot(vector, onNormal) / sq);
+		}
+
+		public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal) { return vector - Project(vector, planeNormal); }
+
+		public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal) { return inDirection - 2f * Dot(inNormal, inDirection) * inNormal; }
+
+		// Unsigned angle in degrees.
+		public static float Angle(Vector3 from, Vector3 to) {
+			float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
+			if (denominator < 1e-15f) return 0f;
+			float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
+			return (float)Math.Acos(dot) * Mathf.Rad2Deg;
+		}
+
+		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime) {
+			// Critically damped spring (Game Programming Gems 4, 1.10), speed limited to maxSpeed.
+			if (deltaTime <= 0f) return current;
+			smoothTime = Math.Max(0.0001f, smoothTime);
+			float omega = 2f / smoothTime;
+			float xd = omega * deltaTime;
+			float exp = 1f / (1f + xd + 0.48f * xd * xd + 0.235f * xd * xd * xd);
+			Vector3 change = current - target;
+			Vector3 originalTo = target;
+			change = ClampMagnitude(change, maxSpeed * smoothTime);
+			target = current - change;
+			Vector3 temp = (currentVelocity + omega * change) * deltaTime;
+			currentVelocity = (currentVelocity - omega * temp) * exp;
+			Vector3 output = target + (change + temp) * exp;
+			// Do not overshoot the target.
+			if (Dot(originalTo - current, output - originalTo) > 0f) {
+				output = originalTo;
+				currentVelocity = (output - originalTo) / deltaTime;
+			}
+			return output;
+		}
+
+		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed) {
+			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
+		}
+
+		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime) {
+			return SmoothDamp(current, target, ref currentVelocity, smoothTime, float.PositiveInfinity, Time.deltaTime);
+		}
+
+		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
+		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
+		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
+		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
+		public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
+		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
+
+		// Approximate, as the engine's: equal when closer than 1e-5.
+		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < kEpsilon * kEpsilon; }
+		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
+
+		public bool Equals(Vector3 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z); }
+		public override bool Equals(object other) { return other is Vector3 && Equals((Vector3)other); }
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
+
+		public override string ToString() { return ToString("F2"); }
+
+		public string ToString(string format) {
+			CultureInfo c = CultureInfo.InvariantCulture;
+			return "(" + x.ToString(format, c) + ", " + y.ToString(format, c) + ", " + z.ToString(format, c) + ")";
+		}
+	}
+}

@@ -1,0 +1,54 @@
+// Stand-in for the engine's Java bridge: the phone's activity records and logs every call and keeps the listener proxy.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine {
+	public class AndroidJavaObject : IDisposable {
+		static AndroidJavaObject activity;
+		// The one activity that UnityPlayer.currentActivity gives (test-facing); a new one after Host.Unload.
+		public static AndroidJavaObject CurrentActivity { get { return activity ?? (activity = new AndroidJavaObject("android.app.Activity")); } }
+		internal static void ResetActivity() { activity = null; }
+
+		readonly string className;
+		public readonly List<(string method, object[] args)> Calls = new List<(string method, object[] args)>();
+		public AndroidJavaProxy Listener { get; private set; }
+
+		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+
+		public void Call(string methodName, params object[] args) { Record(methodName, args); }
+		public ReturnType Call<ReturnType>(string methodName, params object[] args) { Record(methodName, args); return default(ReturnType); }
+		public void CallStatic(string methodName, params object[] args) { Record(methodName, args); }
+		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { Record(methodName, args); return default(ReturnType); }
+
+		public FieldType GetStatic<FieldType>(string fieldName) {
+			if (className == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity" && typeof(FieldType).IsAssignableFrom(typeof(AndroidJavaObject)))
+				return (FieldType)(object)CurrentActivity;
+			return default(FieldType);
+		}
+
+		void Record(string method, object[] args) {
+			args = args ?? new object[0];
+			Calls.Add((method, args));
+			if (method == "setListener" && args.Length == 1 && args[0] is AndroidJavaProxy) Listener = (AndroidJavaProxy)args[0];
+			Debug.Log("Android " + className + "." + method + "(" + string.Join(", ", Array.ConvertAll(args, a => a == null ? "null" : a.ToString())) + ")");
+		}
+
+		public void Dispose() { }
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject {
+		public AndroidJavaClass(string className) : base(className) { }
+	}
+
+	public class AndroidJavaProxy {
+		public readonly string javaInterface;
+		public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
+		// Calls the named method as the phone would.
+		public virtual object Invoke(string methodName, object[] args) {
+			var m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (m == null) throw new MissingMethodException(GetType().Name, methodName);
+			return m.Invoke(this, args);
+		}
+	}
+}
