@@ -16,9 +16,10 @@ public class ARCamFollower : MonoBehaviour
     private Matrix4x4 originalProjMatrix;
 
     private Vector3 originialPos;
+    private Quaternion originalRot;
 
     /// <summary>
-    /// Records the follower's starting position and projection so Stop can restore them; must be
+    /// Records the follower's starting position, rotation and projection so Stop can restore them; must be
     /// called before Update runs.
     /// </summary>
     public void Setup(Transform followingCamTransform, Camera followingCam)
@@ -27,6 +28,7 @@ public class ARCamFollower : MonoBehaviour
         followerCam = followingCam;
         
         originialPos = followingCamTransform.transform.position;
+        originalRot = followingCamTransform.localRotation;
         originalProjMatrix = followingCam.projectionMatrix;
     }
 
@@ -42,13 +44,12 @@ public class ARCamFollower : MonoBehaviour
     }
 
     /// <summary>
-    /// Rotation is reset to identity, not to any saved value, and the component disables itself so
-    /// Update stops overwriting the camera.
+    /// The component disables itself so Update stops overwriting the camera.
     /// </summary>
     public void Stop()
     {
         follower.transform.localPosition = originialPos;
-        follower.transform.localRotation = Quaternion.identity;
+        follower.transform.localRotation = originalRot;
         enabled = false;
 
         followerCam.projectionMatrix = originalProjMatrix;
