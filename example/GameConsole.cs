@@ -564,6 +564,9 @@ namespace Example
 				? string.Format("section {0} ({1}/{2})", section.name, core.CurrentSectionIdx + 1, core.GetLevelSectionCount())
 				: "no section";
 			sb.AppendLine("[Stage] " + where);
+			// The look of the view: its ambiance and how the game camera clears (AR, the debug panel's background).
+			Camera view = core.cam;
+			sb.AppendLine("  view: " + Scene.Ambiance.LastAmbiance?.name + ", clear " + view.clearFlags + ", background #" + ColorUtility.ToHtmlStringRGB(view.backgroundColor) + ((view.cullingMask & 1 << LayerMask.NameToLayer("BG")) == 0 ? ", BG layer hidden" : ""));
 			List<StageObject> objects = StageObjects();
 			if (objects.Count == 0)
 				sb.AppendLine("  (nothing)");

@@ -50,7 +50,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void WithNothingTrackedThePlaneShowsAndTheHintShowsOnlyWhilePlaying()
+		public void WithNothingTrackedThePlaneShowsUntilOffAndTheHintShowsOnlyWhilePlaying()
 		{
 			ArCam.rotation = Quaternion.Euler(-30f, 0f, 0f); // the phone points at the ceiling
 			Vector3 pos = Cam.position;
@@ -73,6 +73,8 @@ namespace Game.Tests
 				Assert.Equal(st != TrackableBehaviour.Status.NO_POSE, Scene.Ar.IsTracking);
 				Assert.Equal(st == TrackableBehaviour.Status.NO_POSE, Game.Screen().Contains("ArNotFound"));
 			}
+			Game.SetToggle("AR", false);
+			Assert.False(Scene.EmulatorGroundPlane.activeSelf);
 		}
 
 		[Fact]
