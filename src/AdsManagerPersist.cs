@@ -245,7 +245,8 @@ public class AdsManagerInfo : MonoBehaviour
     public void ReceiveJavaMessage(string mes)
     {
         //解析
-        Dictionary<string, string> itemDic = JsonConvert.DeserializeObject<Dictionary<string, string>>(mes);
+        Dictionary<string, string> itemDic = null;
+        try { itemDic = JsonConvert.DeserializeObject<Dictionary<string, string>>(mes); } catch (Newtonsoft.Json.JsonException) { }
         if (itemDic == null)
         {
             Debug.Log("======================ReceiveJavaMessage erro " + mes);
