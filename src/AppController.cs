@@ -337,6 +337,7 @@ public class AppController : MonoBehaviour, IPurchaseDelegate
     /// </summary>
     private void OnAchievementDone(CTAchievementDef ach)
     {
+        socialController.ReportAchievement(ach.id, 100.0);
         var canSkin = GetCanonsSkinsList().Find(s => s.unlockAchievementId == ach.id);
         if (canSkin != null)
         {
