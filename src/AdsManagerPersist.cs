@@ -245,8 +245,7 @@ public class AdsManagerInfo : MonoBehaviour
     public void ReceiveJavaMessage(string mes)
     {
         //解析
-        Dictionary<string, string> itemDic = null;
-        try { itemDic = JsonConvert.DeserializeObject<Dictionary<string, string>>(mes); } catch (Newtonsoft.Json.JsonException) { }
+        Dictionary<string, string> itemDic = JsonConvert.DeserializeObject<Dictionary<string, string>>(mes);
         if (itemDic == null)
         {
             Debug.Log("======================ReceiveJavaMessage erro " + mes);

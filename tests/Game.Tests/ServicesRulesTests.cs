@@ -27,7 +27,8 @@ namespace Game.Tests
 			Reply(reply);
 
 			Assert.Equal(paid, n);
-			Assert.Equal(!reply.StartsWith("{"), Logged("ReceiveJavaMessage erro " + reply));
+			Assert.Equal(reply == "", Logged("ReceiveJavaMessage erro " + reply));
+			Assert.Equal(reply == "not json", Logged("[Exception] JsonReaderException"));
 		}
 
 		[Fact]

@@ -44,11 +44,12 @@ namespace UnityEngine {
 	public class AndroidJavaProxy {
 		public readonly string javaInterface;
 		public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
-		// Calls the named method as the phone would.
+		// Calls the named method as the phone would; an exception thrown there is logged, as the engine reports it back to the phone.
 		public virtual object Invoke(string methodName, object[] args) {
 			var m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (m == null) throw new MissingMethodException(GetType().Name, methodName);
-			return m.Invoke(this, args);
+			try { return m.Invoke(this, args); }
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
 		}
 	}
 }
