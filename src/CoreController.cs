@@ -970,7 +970,7 @@ public class CoreController : MonoBehaviour
 			}
 			// nextAutofireTime is zero until the first FireAuto, so autofire begins on a manual
 			// throw. It then keeps firing while balls remain.
-			if (this.CurrentSection.autoFire && this.nextAutofireTime > 0f && this.nextAutofireTime <= Time.time)
+			if (this.CurrentSection.autoFire && this.nextAutofireTime > 0f && this.nextAutofireTime <= Time.time && (this.RemainingBallCount > 0 || this.CurrentSection.ballCount < 0))
 			{
 				this.FireAuto(this.currentAimDir);
 			}
