@@ -27,8 +27,6 @@ namespace Example
 
 		public GameScene Scene { get; private set; }
 
-		readonly Dictionary<GameObject, float> popupSince = new Dictionary<GameObject, float>();
-
 		/// <summary>
 		/// Puts the engine back to its start (Host.Unload), builds a fresh scene and runs its first frame.
 		/// </summary>
@@ -455,25 +453,28 @@ namespace Example
 		{
 			if (popup.GetComponentInChildren<Button>() != null)
 				return true;
-			float since;
-			return !popupSince.TryGetValue(popup, out since) || Time.time - since < PopupSeconds;
+			PopupClock clock = popup.GetComponent<PopupClock>();
+			return clock == null || Time.time - clock.since < PopupSeconds;
 		}
 
 		void TrackPopups()
 		{
 			if (Scene.Popups == null)
 				return;
-			var now = new HashSet<GameObject>();
 			foreach (Transform child in Scene.Popups)
-				if (child.gameObject.activeSelf)
-				{
-					now.Add(child.gameObject);
-					if (!popupSince.ContainsKey(child.gameObject))
-						popupSince[child.gameObject] = Time.time;
-				}
-			foreach (GameObject go in popupSince.Keys.ToList())
-				if (!now.Contains(go))
-					popupSince.Remove(go);
+				if (child.gameObject.activeSelf && child.GetComponent<PopupClock>() == null)
+					child.gameObject.AddComponent<PopupClock>();
+		}
+
+		// When a pop-up was shown: a pooled one is shown again on its next OnEnable, maybe in the frame it went back to the pool.
+		class PopupClock : MonoBehaviour
+		{
+			public float since;
+
+			void OnEnable()
+			{
+				since = Time.time;
+			}
 		}
 
 		// ------------------------------------------------------------------ the 3D stage

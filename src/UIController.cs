@@ -29,11 +29,13 @@ public class UIController : MonoBehaviour
 				menus.Add(menu);
 		}
 
+		// The HUD shows as a level's first section starts, before the HUD's own listener spawns the
+		// level's pop-ups (showing it clears its pop-ups).
+		appController.coreGame.onSectionStarted.AddListener(OnSectionStarted);
 		foreach (UIMenu menu in menus)
 			menu.OnSetup();
 
 		appController.onGameExited.AddListener(OnGameExited);
-		appController.coreGame.onGameStarted.AddListener(OnGameStarted);
 		appController.coreGame.onGameOver.AddListener(OnGameOver);
 		appController.coreGame.onGameContinued.AddListener(OnGameContinued);
 	}
@@ -43,9 +45,10 @@ public class UIController : MonoBehaviour
 		ShowOnly(mainMenu);
 	}
 
-	private void OnGameStarted()
+	private void OnSectionStarted()
 	{
-		ShowOnly(coreGame);
+		if (appController.coreGame.CurrentSectionIdx == 0)
+			ShowOnly(coreGame);
 	}
 
 	private void OnGameOver()
