@@ -21,6 +21,9 @@ namespace Game.Tests
 				Scene.App.SetPlayerCohort(cohort);
 			for (int i = 0; i < levels; i++)
 				Scene.App.DebugNextLevel();
+			// Nothing drawn before the seed (pickups that wander at random) is left to draw after it.
+			Core.Quit();
+			Game.Frame();
 			UnityEngine.Random.InitState(seed);
 			typeof(CoreController).GetField("random", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Core, new System.Random(seed));
 			Scene.App.Quit();
