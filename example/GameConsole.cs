@@ -563,7 +563,8 @@ namespace Example
 			string where = section != null
 				? string.Format("section {0} ({1}/{2})", section.name, core.CurrentSectionIdx + 1, core.GetLevelSectionCount())
 				: "no section";
-			sb.AppendLine("[Stage] " + where);
+			AmbianceDef amb = Scene.Ambiance.LastAmbiance;
+			sb.AppendLine("[Stage] " + where + (amb != null ? ", ambiance " + amb.name : ""));
 			List<StageObject> objects = StageObjects();
 			if (objects.Count == 0)
 				sb.AppendLine("  (nothing)");

@@ -327,7 +327,7 @@ public class AppController : MonoBehaviour, IPurchaseDelegate
 
     public int GetUnlockedSkinsCount()
     {
-        return metaDef.ambiancesSkins.Count(s => IsSkinUnlocked(s)) + GetCanonsSkinsList().Count(s => IsSkinUnlocked(s));
+        return metaDef.ambiancesSkins.Count(s => IsSkinAvailable(s) && IsSkinUnlocked(s)) + GetCanonsSkinsList().Count(s => IsSkinAvailable(s) && IsSkinUnlocked(s));
     }
     
 

@@ -110,6 +110,8 @@ public class CTAchievementsController : AchievementsControllerBase
         // Refreshes the play streak only when a run starts at its first section.
         if(appController.coreGame.CurrentSectionIdx == 0)
         {
+            // A reset replaces the saved data, so the streak is handed on again from the save.
+            daysOfPlayController.Data = appController.savedDataController.SavedData.consecutiveDays;
             daysOfPlayController.RefreshNow();
         }
     }
