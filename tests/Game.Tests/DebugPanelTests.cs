@@ -61,7 +61,7 @@ namespace Game.Tests
 		{
 			Assert.False(Scene.Features.IsFeatureActive(FeaturesController.FEAT_FIRE_HARDER));
 			Pick("Cohorts", "[OFF]B");
-			Assert.Equal("NO COHORT ======================== [OFF]B [OFF]C", Results());
+			Assert.Equal("NO COHORT ======================== [OFF]B [OFF]C [OFF]D", Results());
 			Assert.Equal("B", DalmevanSauce.GetPlayerCohort());
 			Assert.True(Scene.Features.IsFeatureActive(FeaturesController.FEAT_FIRE_HARDER));
 			Assert.Contains("A/B Cohort : B", Game.Screen());

@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -20,15 +21,22 @@ namespace Game.Tests
 		{
 			Directory.CreateDirectory(saveDir);
 			Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", saveDir);
+			Start();
+		}
+
+		/// <summary>Builds the scene and lets it settle, on seeded random draws so that every run plays alike.</summary>
+		void Start()
+		{
 			Game = new GameConsole();
+			UnityEngine.Random.InitState(1);
+			typeof(CoreController).GetField("random", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Scene.Core, new System.Random(1));
 			Game.Wait(0.5f);
 		}
 
 		/// <summary>Quits the program and starts it again on the same save folder.</summary>
 		protected void Restart()
 		{
-			Game = new GameConsole();
-			Game.Wait(0.5f);
+			Start();
 		}
 
 		protected bool Logged(string text)
