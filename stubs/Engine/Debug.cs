@@ -9,18 +9,13 @@ namespace UnityEngine {
 			if (error) Console.Error.WriteLine(line); else Console.WriteLine(line);
 		}
 		public static void Log(object message) { Write("[Log] ", message, false); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Write("[Warning] ", message, false); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
 		public static void LogError(object message) { Write("[Error] ", message, true); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 		public static void LogException(Exception exception) {
 			Write("[Exception] ", exception.GetType().Name + ": " + exception.Message, true);
 			Console.Error.WriteLine(exception.StackTrace);
 		}
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
 	}
 }

@@ -10,12 +10,6 @@ namespace UnityEngine {
 		// One frame: time, pending Starts, fixed steps with physics, Update, coroutines, end of frame, deferred Destroys, input edges cleared.
 		public static void Frame(float dt = 1f / 60f) { EngineCore.Frame(dt); }
 
-		// Frames for the given game time; stops early when the game quits.
-		public static void Run(float seconds, float fps = 60f) {
-			int n = (int)Math.Round(seconds * fps);
-			for (int i = 0; i < n && !QuitRequested; i++) Frame(1f / fps);
-		}
-
 		// Destroys every object and puts the engine statics back to their start, then raises Unloading.
 		public static void Unload() {
 			EngineCore.UnloadAll();
@@ -37,13 +31,11 @@ namespace UnityEngine {
 		public static bool QuitRequested { get; internal set; }
 
 		public static IReadOnlyList<string> Log { get { return log; } }
-		public static void ClearLog() { log.Clear(); }
 
 		public static void PointerDown(float x, float y) { Input.pointer = new Vector3(x, y, 0f); Input.down = true; Input.held = true; }
 		public static void PointerMove(float x, float y) { Input.pointer = new Vector3(x, y, 0f); }
 		public static void PointerUp() { Input.up = true; Input.held = false; }
 		public static void KeyDown(KeyCode key) { Input.keysDown.Add(key); }
-		public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
 
 		// Live objects, active or not, in creation order.
 		public static IEnumerable<GameObject> AllGameObjects { get { return EngineCore.gameObjects.FindAll(g => !g.destroyed); } }

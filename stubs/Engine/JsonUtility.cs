@@ -66,10 +66,5 @@ namespace UnityEngine {
 			if (o != null) Serializer.InitNulls(o, 0);
 			return o;
 		}
-		public static void FromJsonOverwrite(string json, object objectToOverwrite) {
-			if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
-			JsonConvert.PopulateObject(json, objectToOverwrite, settings);
-			Serializer.InitNulls(objectToOverwrite, 0);
-		}
 	}
 }

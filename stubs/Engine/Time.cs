@@ -6,15 +6,9 @@ using System.IO;
 namespace UnityEngine {
 	public static class Time {
 		internal static double timeD;
-		internal static bool inFixedStep;
 		public static float time { get { return (float)timeD; } }
 		public static float deltaTime { get; internal set; } = 1f / 60f;
-		public static float unscaledDeltaTime { get { return inFixedStep ? Host.FixedStep : deltaTime; } }
-		public static float unscaledTime { get { return (float)timeD; } }
-		public static float realtimeSinceStartup { get { return (float)timeD; } }
-		public static float fixedDeltaTime { get { return Host.FixedStep; } set { } }
-		public static int frameCount { get; internal set; }
-		internal static void Reset() { timeD = 0; deltaTime = 1f / 60f; frameCount = 0; inFixedStep = false; }
+		internal static void Reset() { timeD = 0; deltaTime = 1f / 60f; }
 	}
 
 	public static class Input {
@@ -30,12 +24,11 @@ namespace UnityEngine {
 		internal static void Reset() { EndFrame(); held = false; pointer = Vector3.zero; }
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
+	public enum KeyCode { Escape = 27 }
 
 	public static class Screen {
 		public static int width { get; internal set; } = 1080;
 		public static int height { get; internal set; } = 1920;
-		public static float dpi { get { return 420f; } }
 	}
 
 	public static class Application {
@@ -52,24 +45,15 @@ namespace UnityEngine {
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return true; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static string version { get { return "1.0"; } }
 		public static void Quit() { Debug.Log("Application.Quit"); Host.QuitRequested = true; }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
-	public enum SystemLanguage {
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-		Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-		Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-		Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
-	}
+	public enum SystemLanguage { English = 10, ChineseSimplified = 40 }
 
 	[Flags]
-	public enum HideFlags {
-		None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8,
-		DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61
-	}
+	public enum HideFlags { HideInHierarchy = 1, HideInInspector = 2, HideAndDontSave = 61 }
 }

@@ -4,15 +4,13 @@ using System;
 namespace Sirenix.OdinInspector {
 	[AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
 	public class HorizontalGroupAttribute : Attribute {
-		public string GroupId;
-		public float Width, MarginLeft, MarginRight, Order;
-		public HorizontalGroupAttribute(string group, float width = 0, int marginLeft = 0, int marginRight = 0, float order = 0) { GroupId = group; Width = width; MarginLeft = marginLeft; MarginRight = marginRight; Order = order; }
+		public float MarginLeft;
+		public HorizontalGroupAttribute(string group) { }
 	}
 
 	[AttributeUsage(AttributeTargets.All)]
 	public class LabelWidthAttribute : Attribute {
-		public float Width;
-		public LabelWidthAttribute(float width) { Width = width; }
+		public LabelWidthAttribute(float width) { }
 	}
 
 	[AttributeUsage(AttributeTargets.All)]
@@ -22,8 +20,7 @@ namespace Sirenix.OdinInspector {
 
 	[AttributeUsage(AttributeTargets.All)]
 	public class PropertyOrderAttribute : Attribute {
-		public float Order;
-		public PropertyOrderAttribute(float order) { Order = order; }
+		public PropertyOrderAttribute(float order) { }
 	}
 
 	[AttributeUsage(AttributeTargets.All)]

@@ -80,7 +80,7 @@ namespace Vuforia {
 
 	public class PlaneIndicator : MonoBehaviour { }
 
-	public enum FusionProviderType { NONE, EMULATED_PLANE }
+	public enum FusionProviderType { EMULATED_PLANE }
 
 	public static class VuforiaRuntimeUtilities {
 		public static FusionProviderType GetActiveFusionProvider() { return FusionProviderType.EMULATED_PLANE; }

@@ -15,7 +15,6 @@ namespace OHM.UnityToolkit.Inventory {
 			return obj is TUTypeStrId<TCategory> o && EqualityComparer<TCategory>.Default.Equals(category, o.category) && (id ?? "") == (o.id ?? "");
 		}
 		public override int GetHashCode() { return HashCode.Combine(category, id ?? ""); }
-		public override string ToString() { return category + ":" + id; }
 	}
 
 	// An amount of one type: a cost, a reward, or an inventory line.
@@ -29,7 +28,6 @@ namespace OHM.UnityToolkit.Inventory {
 
 	[Serializable]
 	public class TransactionUnitList<TUnit> {
-		public List<TUnit> units = new List<TUnit>();
 	}
 
 	[Serializable]

@@ -20,8 +20,6 @@ namespace OHM.UnityToolkit.Localization {
 		[SerializeField] List<LocalizationEntry> entries = new List<LocalizationEntry>();
 		[SerializeField] SystemLanguage language = SystemLanguage.English;
 
-		public SystemLanguage Language { get { return language; } }
-
 		public void SetLanguage(SystemLanguage language) { this.language = language; }
 
 		// The current language's text of key, else the key itself (never null).

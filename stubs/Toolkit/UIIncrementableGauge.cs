@@ -10,7 +10,6 @@ namespace OHM.UnityToolkit.UI {
 		float from, elapsed, duration;
 
 		public float CurrentValue { get { return currentValue; } }
-		public float TargetValue { get { return targetValue; } }
 
 		// Moves the fill to value (clamped to 0..1) over duration seconds; 0 sets it at once.
 		public void SetTargetValue(float value, float duration) {

@@ -10,12 +10,9 @@ namespace UnityEngine {
 
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.tr; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
-		public bool CompareTag(string t) { return go.tag == t; }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
-		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(false); }
@@ -35,7 +32,6 @@ namespace UnityEngine {
 			get { return enabledF; }
 			set { if (enabledF == value) return; enabledF = value; EnabledChanged(); }
 		}
-		public bool isActiveAndEnabled { get { return enabledF && (object)go != null && go.activeH; } }
 		internal virtual void EnabledChanged() { }
 	}
 
@@ -100,22 +96,12 @@ namespace UnityEngine {
 					if (m.Name != methodName || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType)) continue;
 					int n = m.GetParameters().Length;
 					if (n > 1 || (n == 1) != (value != null)) continue;
-					var c = StartCoroutine((IEnumerator)m.Invoke(this, n == 1 ? new[] { value } : null));
-					if (c != null) c.methodName = methodName;
-					return c;
+					return StartCoroutine((IEnumerator)m.Invoke(this, n == 1 ? new[] { value } : null));
 				}
 			Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 			return null;
 		}
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-		public void StopCoroutine(IEnumerator routine) {
-			if (routines == null) return;
-			foreach (var c in routines.ToArray()) if (c.root == routine) c.Stop();
-		}
-		public void StopCoroutine(string methodName) {
-			if (routines == null) return;
-			foreach (var c in routines.ToArray()) if (c.methodName == methodName) c.Stop();
-		}
 		public void StopAllCoroutines() {
 			if (routines == null || routines.Count == 0) return;
 			foreach (var c in routines.ToArray()) c.Stop();

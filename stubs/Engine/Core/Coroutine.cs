@@ -25,8 +25,6 @@ namespace UnityEngine {
 		enum Wait { Frame, Seconds, EndOfFrame, Routine, Custom }
 		readonly MonoBehaviour owner;
 		readonly List<IEnumerator> stack = new List<IEnumerator>(2);
-		internal readonly IEnumerator root;
-		internal string methodName;
 		internal bool done;
 		Wait wait;
 		int waitFrame;
@@ -35,7 +33,7 @@ namespace UnityEngine {
 		CustomYieldInstruction custom;
 		List<Coroutine> waiters;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; root = routine; stack.Add(routine); }
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Add(routine); }
 
 		internal bool Ready(bool endOfFrame) {
 			switch (wait) {

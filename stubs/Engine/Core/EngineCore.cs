@@ -11,7 +11,6 @@ namespace UnityEngine {
 		internal static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<Object> pendingDestroy = new List<Object>();
-		static readonly List<KeyValuePair<double, Object>> timedDestroy = new List<KeyValuePair<double, Object>>();
 		internal static bool dirty, inEndOfFrame;
 		internal static int frame;
 		static double fixedAccum;
@@ -88,7 +87,6 @@ namespace UnityEngine {
 		internal static void Frame(float dt) {
 			ProcessDestroys(); // Destroy calls made by the host between frames
 			frame++;
-			Time.frameCount = frame;
 			Time.deltaTime = dt;
 			Time.timeD += dt;
 			RunStarts();
@@ -96,10 +94,8 @@ namespace UnityEngine {
 			while (fixedAccum >= Host.FixedStep - 1e-6) {
 				fixedAccum -= Host.FixedStep;
 				Time.deltaTime = Host.FixedStep;
-				Time.inFixedStep = true;
 				RunList(fixedUpdaters, true);
 				try { Physics.Simulate(Host.FixedStep); } catch (Exception e) { Debug.LogException(e); }
-				Time.inFixedStep = false;
 			}
 			Time.deltaTime = dt;
 			RunList(updaters, false);
@@ -148,15 +144,12 @@ namespace UnityEngine {
 		}
 
 		// ---- destruction ----
-		internal static void QueueDestroy(Object o, float t) {
+		internal static void QueueDestroy(Object o) {
 			if ((object)o == null || o.destroyed) return;
-			if (t > 0f) timedDestroy.Add(new KeyValuePair<double, Object>(Time.timeD + t, o));
-			else pendingDestroy.Add(o);
+			pendingDestroy.Add(o);
 		}
 
 		static void ProcessDestroys() {
-			for (int i = timedDestroy.Count - 1; i >= 0; i--)
-				if (timedDestroy[i].Key <= Time.timeD) { pendingDestroy.Add(timedDestroy[i].Value); timedDestroy.RemoveAt(i); }
 			while (pendingDestroy.Count > 0) {
 				var batch = pendingDestroy.ToArray();
 				pendingDestroy.Clear();
@@ -217,12 +210,12 @@ namespace UnityEngine {
 			foreach (var c in coroutines) c.done = true;
 			gameObjects.Clear(); byType.Clear(); queryLists.Clear();
 			updaters.Clear(); fixedUpdaters.Clear(); pendingStart.Clear(); coroutines.Clear();
-			pendingDestroy.Clear(); timedDestroy.Clear();
+			pendingDestroy.Clear();
 			dirty = false; inEndOfFrame = false; frame = 0; fixedAccum = 0;
 		}
 
 		// ---- Instantiate ----
-		internal static Object Clone(Object original, Transform parent, bool worldStays, ClonePose pose) {
+		internal static Object Clone(Object original, Transform parent, bool worldStays) {
 			if ((object)original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			var map = new Dictionary<Object, Object>();
 			var comp = original as Component;
@@ -256,8 +249,7 @@ namespace UnityEngine {
 			root.objName = srcGo.objName + "(Clone)";
 			Transform rt = root.tr, st = srcGo.tr;
 			if ((object)parent != null) { rt.parentT = parent; parent.children.Add(rt); }
-			if (pose != null) { rt.rotation = pose.rotation; rt.position = pose.position; }
-			else if ((object)parent == null) { rt.localRotation = st.rotation; rt.localPosition = st.position; }
+			if ((object)parent == null) { rt.localRotation = st.rotation; rt.localPosition = st.position; }
 			else if (worldStays) {
 				rt.rotation = st.rotation;
 				rt.position = st.position;

@@ -27,7 +27,6 @@ namespace UnityEngine {
 		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public bool CompareTag(string t) { return tag == t; }
 		public bool activeSelf { get { return activeSelfF; } }
 		public bool activeInHierarchy { get { return activeH; } }
 
@@ -115,7 +114,6 @@ namespace UnityEngine {
 		}
 
 		// Calls methodName(value) (or methodName()) on every MonoBehaviour here that declares it.
-		public void SendMessage(string methodName) { SendMessage(methodName, null); }
 		public void SendMessage(string methodName, object value) {
 			foreach (var c in comps.ToArray()) {
 				var mb = c as MonoBehaviour;

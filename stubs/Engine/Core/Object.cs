@@ -1,7 +1,4 @@
 // Stand-in for the engine's base object: identity, fake null, Instantiate, deferred Destroy and object queries.
-using System;
-using System.Collections.Generic;
-
 namespace UnityEngine {
 	public class Object {
 		static int nextId;
@@ -16,7 +13,6 @@ namespace UnityEngine {
 			set { var c = this as Component; if ((object)c != null && (object)c.go != null) c.go.objName = value ?? ""; else objName = value ?? ""; }
 		}
 
-		public int GetInstanceID() { return id; }
 		public override bool Equals(object other) { return ReferenceEquals(this, other); }
 		public override int GetHashCode() { return id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -31,21 +27,15 @@ namespace UnityEngine {
 
 		internal Object ShallowCopy() { var o = (Object)MemberwiseClone(); o.id = ++nextId; return o; }
 
-		public static Object Instantiate(Object original) { return EngineCore.Clone(original, null, false, null); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)EngineCore.Clone(original, null, false, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)EngineCore.Clone(original, parent, false, null); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)EngineCore.Clone(original, parent, worldPositionStays, null); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)EngineCore.Clone(original, null, true, new ClonePose(position, rotation)); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)EngineCore.Clone(original, parent, true, new ClonePose(position, rotation)); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)EngineCore.Clone(original, null, false); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)EngineCore.Clone(original, parent, false); }
+		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)EngineCore.Clone(original, parent, worldPositionStays); }
 
-		// Taken out at the end of the frame (or after t seconds of game time).
-		public static void Destroy(Object obj) { EngineCore.QueueDestroy(obj, 0f); }
-		public static void Destroy(Object obj, float t) { EngineCore.QueueDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { EngineCore.DestroyNow(obj); EngineCore.Compact(); }
+		// Taken out at the end of the frame.
+		public static void Destroy(Object obj) { EngineCore.QueueDestroy(obj); }
 		public static void DontDestroyOnLoad(Object target) { }
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)EngineCore.FindFirst(typeof(T)); }
-		public static Object FindObjectOfType(Type type) { return EngineCore.FindFirst(type); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType<T>(false); }
 		public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object {
 			var all = EngineCore.FindAll(typeof(T), includeInactive);
@@ -53,12 +43,5 @@ namespace UnityEngine {
 			for (int i = 0; i < res.Length; i++) res[i] = (T)all[i];
 			return res;
 		}
-	}
-
-	// A world pose handed to Instantiate.
-	internal sealed class ClonePose {
-		public readonly Vector3 position;
-		public readonly Quaternion rotation;
-		public ClonePose(Vector3 p, Quaternion r) { position = p; rotation = r; }
 	}
 }

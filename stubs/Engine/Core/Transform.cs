@@ -1,5 +1,4 @@
 // Stand-in for the engine's Transform and RectTransform: local pose, parent and ordered children, world pose through parents.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -16,7 +15,6 @@ namespace UnityEngine {
 		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
 		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
 		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-		public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 
 		public Vector3 position {
 			get { return (object)parentT == null ? m_LocalPosition : parentT.TransformPoint(m_LocalPosition); }
@@ -26,14 +24,9 @@ namespace UnityEngine {
 			get { return (object)parentT == null ? m_LocalRotation : parentT.rotation * m_LocalRotation; }
 			set { m_LocalRotation = (object)parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return (object)parentT == null ? m_LocalScale : Vector3.Scale(parentT.lossyScale, m_LocalScale); } }
 
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-
-		public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.rotation = rotation; this.position = position; }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 p) {
 			for (var t = this; (object)t != null; t = t.parentT) p = t.m_LocalPosition + t.m_LocalRotation * Vector3.Scale(t.m_LocalScale, p);
@@ -43,26 +36,14 @@ namespace UnityEngine {
 			if ((object)parentT != null) p = parentT.InverseTransformPoint(p);
 			return Div(Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition), m_LocalScale);
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		static Vector3 Div(Vector3 a, Vector3 s) {
 			return new Vector3(s.x == 0f ? 0f : a.x / s.x, s.y == 0f ? 0f : a.y / s.y, s.z == 0f ? 0f : a.z / s.z);
 		}
 
-		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
-		public Transform root { get { var t = this; while ((object)t.parentT != null) t = t.parentT; return t; } }
+		public Transform parent { get { return parentT; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public int GetSiblingIndex() { return (object)parentT == null ? 0 : parentT.children.IndexOf(this); }
-		public void SetSiblingIndex(int index) {
-			if ((object)parentT == null) return;
-			var l = parentT.children;
-			l.Remove(this);
-			l.Insert(Math.Max(0, Math.Min(index, l.Count)), this);
-		}
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 		public bool IsChildOf(Transform p) {
 			for (var t = this; (object)t != null; t = t.parentT) if (ReferenceEquals(t, p)) return true;
 			return false;
@@ -104,16 +85,9 @@ namespace UnityEngine {
 		[SerializeField] Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
 		[SerializeField] Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
 		[SerializeField] Vector2 m_SizeDelta = new Vector2(100f, 100f);
-		[SerializeField] Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 
 		public Vector2 anchorMin { get { return m_AnchorMin; } set { m_AnchorMin = value; } }
 		public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; } }
 		public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
-		public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
-		// Plain value: the local position's x and y.
-		public Vector2 anchoredPosition {
-			get { return new Vector2(localPosition.x, localPosition.y); }
-			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-		}
 	}
 }

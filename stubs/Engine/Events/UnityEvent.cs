@@ -7,7 +7,6 @@ using System.Runtime.ExceptionServices;
 namespace UnityEngine.Events {
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
-	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
 	[Serializable]
@@ -27,11 +26,6 @@ namespace UnityEngine.Events {
 		protected abstract Type[] ArgumentTypes { get; }
 
 		protected void AddCall(Delegate d) { if (d != null) listeners.Add(d); }
-		protected void RemoveCall(Delegate d) { listeners.Remove(d); }
-		public void RemoveAllListeners() { listeners.Clear(); }
-		public int GetPersistentEventCount() { return persistent == null ? 0 : persistent.Count; }
-		public Object GetPersistentTarget(int index) { return persistent[index].target; }
-		public string GetPersistentMethodName(int index) { return persistent[index].method; }
 
 		public void AddPersistentCall(Object target, string methodName) { AddPersistent(target, methodName, false, null); }
 		// With a fixed argument (a bool, int, float, string or engine object), as the editor allows.
@@ -107,7 +101,6 @@ namespace UnityEngine.Events {
 		static readonly Type[] types = Type.EmptyTypes;
 		protected override Type[] ArgumentTypes { get { return types; } }
 		public void AddListener(UnityAction call) { AddCall(call); }
-		public void RemoveListener(UnityAction call) { RemoveCall(call); }
 		public void Invoke() {
 			if (HasPersistent) InvokePersistent(null);
 			foreach (var d in Snapshot()) if (d != null) ((UnityAction)d)();
@@ -119,22 +112,9 @@ namespace UnityEngine.Events {
 		static readonly Type[] types = { typeof(T0) };
 		protected override Type[] ArgumentTypes { get { return types; } }
 		public void AddListener(UnityAction<T0> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
 		public void Invoke(T0 arg0) {
 			if (HasPersistent) InvokePersistent(new object[] { arg0 });
 			foreach (var d in Snapshot()) if (d != null) ((UnityAction<T0>)d)(arg0);
-		}
-	}
-
-	[Serializable]
-	public class UnityEvent<T0, T1> : UnityEventBase {
-		static readonly Type[] types = { typeof(T0), typeof(T1) };
-		protected override Type[] ArgumentTypes { get { return types; } }
-		public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
-		public void Invoke(T0 arg0, T1 arg1) {
-			if (HasPersistent) InvokePersistent(new object[] { arg0, arg1 });
-			foreach (var d in Snapshot()) if (d != null) ((UnityAction<T0, T1>)d)(arg0, arg1);
 		}
 	}
 
@@ -143,7 +123,6 @@ namespace UnityEngine.Events {
 		static readonly Type[] types = { typeof(T0), typeof(T1), typeof(T2) };
 		protected override Type[] ArgumentTypes { get { return types; } }
 		public void AddListener(UnityAction<T0, T1, T2> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveCall(call); }
 		public void Invoke(T0 arg0, T1 arg1, T2 arg2) {
 			if (HasPersistent) InvokePersistent(new object[] { arg0, arg1, arg2 });
 			foreach (var d in Snapshot()) if (d != null) ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2);

@@ -9,8 +9,6 @@ namespace UnityEngine {
 		public float inTangent;
 		public float outTangent;
 
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
-
 		public Keyframe(float time, float value, float inTangent, float outTangent) {
 			this.time = time;
 			this.value = value;
@@ -23,23 +21,7 @@ namespace UnityEngine {
 	public class AnimationCurve {
 		[SerializeField] private Keyframe[] m_Keys;
 
-		public AnimationCurve() { m_Keys = new Keyframe[0]; }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-		// Straight line from (timeStart, valueStart) to (timeEnd, valueEnd).
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) {
-			float slope = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-		}
-
-		public static AnimationCurve Constant(float timeStart, float timeEnd, float value) {
-			return new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
-		}
-
-		// Flat tangents at both ends.
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) {
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-		}
 
 		public Keyframe[] keys {
 			get { return m_Keys == null ? new Keyframe[0] : (Keyframe[])m_Keys.Clone(); }
@@ -47,20 +29,6 @@ namespace UnityEngine {
 				m_Keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
 				Array.Sort(m_Keys, (p, q) => p.time.CompareTo(q.time));
 			}
-		}
-
-		public int length { get { return m_Keys == null ? 0 : m_Keys.Length; } }
-		public Keyframe this[int index] { get { return m_Keys[index]; } }
-
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-
-		public int AddKey(Keyframe key) {
-			Keyframe[] k = keys;
-			foreach (Keyframe e in k) if (e.time == key.time) return -1;
-			Array.Resize(ref k, k.Length + 1);
-			k[k.Length - 1] = key;
-			keys = k;
-			return Array.IndexOf(m_Keys, key);
 		}
 
 		// Values before the first key and after the last are held; no keys give 0.

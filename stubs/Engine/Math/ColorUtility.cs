@@ -45,11 +45,6 @@ namespace UnityEngine {
 			return Byte(color.r) + Byte(color.g) + Byte(color.b);
 		}
 
-		// Upper-case "RRGGBBAA".
-		public static string ToHtmlStringRGBA(Color color) {
-			return Byte(color.r) + Byte(color.g) + Byte(color.b) + Byte(color.a);
-		}
-
 		static string Byte(float f) {
 			return ((int)Math.Round(Mathf.Clamp01(f) * 255f)).ToString("X2", CultureInfo.InvariantCulture);
 		}

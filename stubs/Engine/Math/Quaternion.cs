@@ -1,6 +1,5 @@
 // Stand-in for the engine's rotation quaternion: x/y/z/w, Euler angles in degrees (applied Z, then X, then Y).
 using System;
-using System.Globalization;
 
 namespace UnityEngine {
 	[Serializable]
@@ -19,32 +18,6 @@ namespace UnityEngine {
 		// default(Quaternion) is all zeros; wherever a rotation is used it counts as identity.
 		bool IsZero { get { return x == 0f && y == 0f && z == 0f && w == 0f; } }
 		Quaternion Usable { get { return IsZero ? identity : this; } }
-
-		public float this[int index] {
-			get {
-				switch (index) {
-					case 0: return x;
-					case 1: return y;
-					case 2: return z;
-					case 3: return w;
-					default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-				}
-			}
-			set {
-				switch (index) {
-					case 0: x = value; break;
-					case 1: y = value; break;
-					case 2: z = value; break;
-					case 3: w = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-				}
-			}
-		}
-
-		public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
-
-		public Quaternion normalized { get { return Normalize(this); } }
-		public void Normalize() { this = Normalize(this); }
 
 		public static Quaternion Normalize(Quaternion q) {
 			float m = (float)Math.Sqrt(Dot(q, q));
@@ -101,54 +74,12 @@ namespace UnityEngine {
 
 		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
-		// Degrees, each in [0, 360).
-		public Vector3 eulerAngles {
-			get {
-				Quaternion q = Normalize(Usable);
-				float m02 = 2f * (q.x * q.z + q.w * q.y);
-				float m12 = 2f * (q.y * q.z - q.w * q.x);
-				float m22 = 1f - 2f * (q.x * q.x + q.y * q.y);
-				float m10 = 2f * (q.x * q.y + q.w * q.z);
-				float m11 = 1f - 2f * (q.x * q.x + q.z * q.z);
-				float m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
-				float m20 = 2f * (q.x * q.z - q.w * q.y);
-				float sx = Mathf.Clamp(-m12, -1f, 1f);
-				float ex = (float)Math.Asin(sx);
-				float ey, ez;
-				if (Math.Abs(sx) < 0.9999f) {
-					ey = (float)Math.Atan2(m02, m22);
-					ez = (float)Math.Atan2(m10, m11);
-				} else {
-					// Gimbal lock: put the whole turn on y.
-					ey = (float)Math.Atan2(-m20, m00);
-					ez = 0f;
-				}
-				return new Vector3(WrapDegrees(ex * Mathf.Rad2Deg), WrapDegrees(ey * Mathf.Rad2Deg), WrapDegrees(ez * Mathf.Rad2Deg));
-			}
-			set { this = Euler(value); }
-		}
-
-		static float WrapDegrees(float a) {
-			a %= 360f;
-			if (a < 0f) a += 360f;
-			if (a >= 360f) a -= 360f;
-			return a + 0f; // no -0
-		}
-
 		public static Quaternion AngleAxis(float angle, Vector3 axis) {
 			Vector3 n = axis.normalized;
 			if (n.sqrMagnitude == 0f) return identity;
 			float h = angle * Mathf.Deg2Rad * 0.5f;
 			float s = (float)Math.Sin(h);
 			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
-		}
-
-		public void ToAngleAxis(out float angle, out Vector3 axis) {
-			Quaternion q = Normalize(Usable);
-			if (q.w < 0f) q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-			angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-			float s = (float)Math.Sqrt(1f - q.w * q.w);
-			axis = s < 0.0001f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
 		}
 
 		// Rotation whose forward (z) is `forward` and whose up (y) is as close to `upwards` as possible.
@@ -190,27 +121,11 @@ namespace UnityEngine {
 			return Normalize(q);
 		}
 
-		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection) {
-			Vector3 a = fromDirection.normalized, b = toDirection.normalized;
-			if (a.sqrMagnitude == 0f || b.sqrMagnitude == 0f) return identity;
-			float d = Vector3.Dot(a, b);
-			if (d < -0.999999f) {
-				// Opposite: half turn about any perpendicular axis.
-				Vector3 axis = Vector3.Cross(Vector3.right, a);
-				if (axis.sqrMagnitude < 1e-6f) axis = Vector3.Cross(Vector3.up, a);
-				return AngleAxis(180f, axis);
-			}
-			Vector3 c = Vector3.Cross(a, b);
-			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
-		}
-
 		// Angle in degrees between two rotations.
 		public static float Angle(Quaternion a, Quaternion b) {
 			float dot = Math.Min(Math.Abs(Dot(Normalize(a.Usable), Normalize(b.Usable))), 1f);
 			return dot > 1f - kEpsilon ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
 		}
-
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
 
 		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t) {
 			a = Normalize(a.Usable);
@@ -230,15 +145,6 @@ namespace UnityEngine {
 			return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
 		}
 
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
-
-		public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t) {
-			a = a.Usable;
-			b = b.Usable;
-			if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
-		}
-
 		// Turns from towards to by at most maxDegreesDelta degrees.
 		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta) {
 			float angle = Angle(from, to);
@@ -249,10 +155,5 @@ namespace UnityEngine {
 		public bool Equals(Quaternion other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
 		public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
-
-		public override string ToString() {
-			CultureInfo c = CultureInfo.InvariantCulture;
-			return "(" + x.ToString("F5", c) + ", " + y.ToString("F5", c) + ", " + z.ToString("F5", c) + ", " + w.ToString("F5", c) + ")";
-		}
 	}
 }

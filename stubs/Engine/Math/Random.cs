@@ -1,6 +1,4 @@
 // Stand-in for the engine's random numbers: Range (int max-exclusive, float inclusive), value, InitState.
-using System;
-
 namespace UnityEngine {
 	public static class Random {
 		static System.Random rng = new System.Random();
@@ -29,17 +27,5 @@ namespace UnityEngine {
 			}
 			return rng.Next(minInclusive, maxExclusive);
 		}
-
-		public static Vector3 onUnitSphere {
-			get {
-				while (true) {
-					Vector3 v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-					float sq = v.sqrMagnitude;
-					if (sq > 1e-6f && sq <= 1f) return v / (float)Math.Sqrt(sq);
-				}
-			}
-		}
-
-		public static Vector3 insideUnitSphere { get { return onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0); } }
 	}
 }

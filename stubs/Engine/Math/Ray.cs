@@ -1,7 +1,4 @@
 // Stand-in for the engine's ray: an origin and a normalized direction.
-using System;
-using System.Globalization;
-
 namespace UnityEngine {
 	public struct Ray {
 		private Vector3 m_Origin;
@@ -12,13 +9,9 @@ namespace UnityEngine {
 			m_Direction = direction.normalized;
 		}
 
-		public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+		public Vector3 origin { get { return m_Origin; } }
+		public Vector3 direction { get { return m_Direction; } }
 
 		public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
-
-		public override string ToString() {
-			return "Origin: " + m_Origin + ", Dir: " + m_Direction;
-		}
 	}
 }

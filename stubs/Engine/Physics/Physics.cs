@@ -87,8 +87,8 @@ namespace UnityEngine {
 				Vector3 vb = b.body != null ? b.body.ContactVelocity : Vector3.zero;
 				Bounce(a, b, aFree, bFree, va, vb);
 				// relativeVelocity: the other's velocity minus one's own, taken before the push.
-				Send(a, "OnCollisionEnter", new Collision(Other(b), vb - va, b.collider, b.body));
-				Send(b, "OnCollisionEnter", new Collision(Other(a), va - vb, a.collider, a.body));
+				Send(a, "OnCollisionEnter", new Collision(Other(b), vb - va));
+				Send(b, "OnCollisionEnter", new Collision(Other(a), va - vb));
 			}
 		}
 

@@ -6,10 +6,8 @@ namespace UnityEngine {
 		[SerializeField] private Vector3 m_Velocity;
 		[SerializeField] private Vector3 m_AngularVelocity;
 		[SerializeField] private float m_Mass = 1f;
-		[SerializeField] private float m_Drag;
 		[SerializeField] private float m_AngularDrag = 0.05f;
 		[SerializeField] private float m_MaxAngularVelocity = 7f;
-		[SerializeField] private bool m_UseGravity = true;
 		[SerializeField] private bool m_IsKinematic;
 
 		private bool sleeping;
@@ -37,16 +35,11 @@ namespace UnityEngine {
 			}
 		}
 
-		public float maxAngularVelocity { get { return m_MaxAngularVelocity; } set { m_MaxAngularVelocity = value; } }
 		public float mass { get { return m_Mass; } set { m_Mass = Math.Max(value, 1e-7f); } }
-		public float drag { get { return m_Drag; } set { m_Drag = value; } }
-		public float angularDrag { get { return m_AngularDrag; } set { m_AngularDrag = value; } }
-		public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
 		public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
 
-		// Setting the pose teleports the body at once.
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+		public Vector3 position { get { return transform.position; } }
+		public Quaternion rotation { get { return transform.rotation; } }
 
 		public void Sleep() {
 			sleeping = true;
@@ -55,7 +48,6 @@ namespace UnityEngine {
 		}
 
 		public void WakeUp() { sleeping = false; }
-		public bool IsSleeping() { return sleeping; }
 
 		// Taken at the next physics step.
 		public void MovePosition(Vector3 position) {
@@ -76,8 +68,6 @@ namespace UnityEngine {
 			WakeUp();
 		}
 
-		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-
 		// World axes. The body is taken as having an inertia equal to its mass about every axis.
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) {
 			if (m_IsKinematic) return;
@@ -88,10 +78,6 @@ namespace UnityEngine {
 		// The body's own axes.
 		public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) {
 			AddTorque(transform.rotation * torque, mode);
-		}
-
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) {
-			AddForce(transform.rotation * force, mode);
 		}
 
 		// Pushes away from explosionPosition moved down by upwardsModifier. Within explosionRadius the force
@@ -138,8 +124,7 @@ namespace UnityEngine {
 			kinematicVelocity = Vector3.zero;
 			if (sleeping) return;
 
-			if (m_UseGravity) m_Velocity += gravity * dt;
-			if (m_Drag > 0f) m_Velocity *= Math.Max(0f, 1f - m_Drag * dt);
+			m_Velocity += gravity * dt;
 			if (m_AngularDrag > 0f) m_AngularVelocity *= Math.Max(0f, 1f - m_AngularDrag * dt);
 			if (!moved) t.position = t.position + m_Velocity * dt;
 			float w = m_AngularVelocity.magnitude;

@@ -17,9 +17,6 @@ namespace UnityEngine {
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 
 		public void Call(string methodName, params object[] args) { Record(methodName, args); }
-		public ReturnType Call<ReturnType>(string methodName, params object[] args) { Record(methodName, args); return default(ReturnType); }
-		public void CallStatic(string methodName, params object[] args) { Record(methodName, args); }
-		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { Record(methodName, args); return default(ReturnType); }
 
 		public FieldType GetStatic<FieldType>(string fieldName) {
 			if (className == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity" && typeof(FieldType).IsAssignableFrom(typeof(AndroidJavaObject)))
@@ -42,8 +39,7 @@ namespace UnityEngine {
 	}
 
 	public class AndroidJavaProxy {
-		public readonly string javaInterface;
-		public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
+		public AndroidJavaProxy(string javaInterface) { }
 		// Calls the named method as the phone would; an exception thrown there is logged, as the engine reports it back to the phone.
 		public virtual object Invoke(string methodName, object[] args) {
 			var m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);

@@ -11,19 +11,11 @@ namespace UnityEngine {
 }
 
 namespace UnityEngine.SocialPlatforms {
-	public interface IUserProfile {
-		string userName { get; }
-		string id { get; }
-	}
-
-	public interface ILocalUser : IUserProfile {
+	public interface ILocalUser {
 		bool authenticated { get; }
 	}
 
 	public interface IAchievement {
-		string id { get; set; }
-		double percentCompleted { get; set; }
-		bool completed { get; }
 	}
 
 	public interface ISocialPlatform {
@@ -40,13 +32,8 @@ namespace UnityEngine.SocialPlatforms {
 	public class Local : ISocialPlatform {
 		sealed class User : ILocalUser {
 			public bool authenticated { get; set; }
-			public string userName { get { return "Player"; } }
-			public string id { get { return "local"; } }
 		}
 		sealed class Achievement : IAchievement {
-			public string id { get; set; }
-			public double percentCompleted { get; set; }
-			public bool completed { get { return percentCompleted >= 100.0; } }
 		}
 
 		readonly User user = new User();
@@ -72,7 +59,7 @@ namespace UnityEngine.SocialPlatforms {
 		}
 		public void LoadAchievements(Action<IAchievement[]> callback) {
 			var list = new List<IAchievement>();
-			foreach (var kv in Progress) list.Add(new Achievement { id = kv.Key, percentCompleted = kv.Value });
+			foreach (var kv in Progress) list.Add(new Achievement());
 			if (callback != null) callback(list.ToArray());
 		}
 		public void ShowAchievementsUI() {

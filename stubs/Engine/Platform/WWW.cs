@@ -15,9 +15,7 @@ namespace UnityEngine {
 		volatile bool done;
 		string body, err;
 
-		public WWW(string url) : this(url, null) { }
 		public WWW(string url, WWWForm form) {
-			this.url = url;
 			var over = Environment.GetEnvironmentVariable("HTTP_HOST_OVERRIDE");
 			if (string.IsNullOrEmpty(over)) { err = "Cannot connect to destination host (offline)"; done = true; return; }
 			Send(url, over, form);
@@ -37,8 +35,6 @@ namespace UnityEngine {
 			done = true;
 		}
 
-		public string url { get; private set; }
-		public bool isDone { get { return done; } }
 		public string text { get { return done ? body ?? "" : ""; } }
 		public string error { get { return done ? err : null; } }
 		public override bool keepWaiting { get { return !done; } }

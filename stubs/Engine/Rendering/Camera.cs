@@ -2,7 +2,7 @@
 using System;
 
 namespace UnityEngine {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, Color = 2, Nothing = 4 }
 
 	public sealed class Camera : Behaviour {
 		[SerializeField] float m_FieldOfView = 60f;
@@ -24,21 +24,16 @@ namespace UnityEngine {
 		}
 
 		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
-		public float nearClipPlane { get { return m_NearClip; } set { m_NearClip = value; } }
-		public float farClipPlane { get { return m_FarClip; } set { m_FarClip = value; } }
 		public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
 		public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
 		public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
 		public float aspect { get { return Screen.height == 0 ? 1f : (float)Screen.width / Screen.height; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 
 		// A plain value: the perspective from fieldOfView and the screen aspect until set.
 		public Matrix4x4 projectionMatrix {
 			get { return m_CustomProjection ? m_Projection : Matrix4x4.Perspective(m_FieldOfView, aspect, m_NearClip, m_FarClip); }
 			set { m_Projection = value; m_CustomProjection = true; }
 		}
-		public void ResetProjectionMatrix() { m_CustomProjection = false; }
 
 		float TanHalfFov { get { return (float)Math.Tan(m_FieldOfView * Math.PI / 360.0); } }
 
@@ -61,21 +56,11 @@ namespace UnityEngine {
 			float x = l.x / (l.z * th * aspect), y = l.y / (l.z * th);
 			return new Vector3((x + 1f) * 0.5f * Screen.width, (y + 1f) * 0.5f * Screen.height, l.z);
 		}
-
-		// The point at distance z in front of the camera under the pixel.
-		public Vector3 ScreenToWorldPoint(Vector3 pos) {
-			float th = TanHalfFov;
-			float x = (2f * pos.x / Screen.width - 1f) * th * aspect * pos.z, y = (2f * pos.y / Screen.height - 1f) * th * pos.z;
-			var t = go.tr;
-			return t.position + t.rotation * new Vector3(x, y, pos.z);
-		}
 	}
 
 	public class Light : Behaviour {
 		[SerializeField] Color m_Color = Color.white;
-		[SerializeField] float m_Intensity = 1f;
 		public Color color { get { return m_Color; } set { m_Color = value; } }
-		public float intensity { get { return m_Intensity; } set { m_Intensity = value; } }
 	}
 
 	public static class RenderSettings {
@@ -87,5 +72,5 @@ namespace UnityEngine {
 }
 
 namespace UnityEngine.Rendering {
-	public enum CompareFunction { Disabled = 0, Never = 1, Less = 2, Equal = 3, LessEqual = 4, Greater = 5, NotEqual = 6, GreaterEqual = 7, Always = 8 }
+	public enum CompareFunction { NotEqual = 6 }
 }

@@ -6,12 +6,11 @@ namespace UnityEngine {
 		public static Shader Find(string name) { return new Shader { name = name }; }
 	}
 
-	// A copy-able bag of named colors, textures, ints and floats.
+	// A copy-able bag of named colors, textures and ints.
 	public class Material : Object {
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 		readonly Dictionary<string, int> ints = new Dictionary<string, int>();
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		readonly Material source;
 
 		public Shader shader { get; set; }
@@ -24,7 +23,6 @@ namespace UnityEngine {
 			foreach (var kv in source.colors) colors[kv.Key] = kv.Value;
 			foreach (var kv in source.textures) textures[kv.Key] = kv.Value;
 			foreach (var kv in source.ints) ints[kv.Key] = kv.Value;
-			foreach (var kv in source.floats) floats[kv.Key] = kv.Value;
 		}
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
@@ -36,44 +34,30 @@ namespace UnityEngine {
 		public Texture GetTexture(string name) { Texture t; return textures.TryGetValue(name, out t) ? t : null; }
 		public void SetInt(string name, int value) { ints[name] = value; }
 		public int GetInt(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }
-		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
 
 		// True for a property set on this material or on the one it was copied from.
 		public bool HasProperty(string name) {
-			return colors.ContainsKey(name) || textures.ContainsKey(name) || ints.ContainsKey(name) || floats.ContainsKey(name)
+			return colors.ContainsKey(name) || textures.ContainsKey(name) || ints.ContainsKey(name)
 				|| ((object)source != null && source.HasProperty(name));
 		}
 	}
 
 	public class Texture : Object {
-		public int width { get; set; }
-		public int height { get; set; }
 	}
 
 	public class Texture2D : Texture {
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { }
 	}
 
 	public sealed class Sprite : Object {
-		public Texture2D texture { get; set; }
 	}
 
 	public class Renderer : Component {
 		[SerializeField] bool m_Enabled = true;
 		[SerializeField] Material m_Material;
-		bool instanced;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public Material sharedMaterial { get { return m_Material; } set { m_Material = value; instanced = false; } }
-		// This renderer's own copy of its material, made at first use.
-		public Material material {
-			get {
-				if (!instanced && (object)m_Material != null) { m_Material = new Material(m_Material) { name = m_Material.name + " (Instance)" }; instanced = true; }
-				return m_Material;
-			}
-			set { sharedMaterial = value; }
-		}
+		public Material sharedMaterial { get { return m_Material; } set { m_Material = value; } }
 	}
 
 	public class MeshRenderer : Renderer { }

@@ -6,7 +6,6 @@ namespace UnityEngine {
 	public sealed class ParticleSystem : Component {
 		[SerializeField] bool m_EmissionEnabled = true;
 		[SerializeField] int m_MaxParticles = 1000;
-		[SerializeField] bool m_Playing = true;
 		readonly List<Particle> particles = new List<Particle>();
 
 		public struct EmissionModule {
@@ -18,21 +17,17 @@ namespace UnityEngine {
 		public struct MainModule {
 			readonly ParticleSystem ps;
 			internal MainModule(ParticleSystem ps) { this.ps = ps; }
-			public int maxParticles { get { return ps.m_MaxParticles; } set { ps.m_MaxParticles = value; } }
+			public int maxParticles { get { return ps.m_MaxParticles; } }
 		}
 
 		public struct Particle {
 			public Vector3 position { get; set; }
-			public Vector3 velocity { get; set; }
 			public float remainingLifetime { get; set; }
-			public float startLifetime { get; set; }
 			public uint randomSeed { get; set; }
 		}
 
 		public EmissionModule emission { get { return new EmissionModule(this); } }
 		public MainModule main { get { return new MainModule(this); } }
-		public int particleCount { get { return particles.Count; } }
-		public bool isPlaying { get { return m_Playing; } }
 
 		public int GetParticles(Particle[] buffer) {
 			int n = Math.Min(particles.Count, buffer.Length);
@@ -43,8 +38,5 @@ namespace UnityEngine {
 			particles.Clear();
 			for (int i = 0; i < size && i < buffer.Length; i++) particles.Add(buffer[i]);
 		}
-		public void Play() { m_Playing = true; }
-		public void Stop() { m_Playing = false; }
-		public void Clear() { particles.Clear(); }
 	}
 }

@@ -2,16 +2,11 @@
 namespace UnityEngine.EventSystems {
 	public abstract class UIBehaviour : MonoBehaviour {
 		protected virtual void Awake() { }
-		public virtual bool IsActive() { return isActiveAndEnabled; }
 	}
 
-	public interface IEventSystemHandler { }
-
-	public interface IPointerDownHandler : IEventSystemHandler {
-		void OnPointerDown(PointerEventData eventData);
+	public interface IPointerDownHandler {
 	}
 
 	public class PointerEventData {
-		public Vector2 position { get; set; }
 	}
 }

@@ -8,19 +8,15 @@ namespace UnityEngine.UI {
 		static Material defaultGraphic;
 		[SerializeField] Material m_Material;
 		[SerializeField] Color m_Color = Color.white;
-		[SerializeField] bool m_RaycastTarget = true;
 
 		public static Material defaultGraphicMaterial { get { return defaultGraphic ?? (defaultGraphic = new Material((Shader)null) { name = "Default UI Material" }); } }
 		public virtual Material defaultMaterial { get { return defaultGraphicMaterial; } }
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-		public virtual Material material { get { return (object)m_Material != null ? m_Material : defaultMaterial; } set { m_Material = value; } }
+		public virtual Material material { get { return (object)m_Material != null ? m_Material : defaultMaterial; } }
 		public virtual Material materialForRendering { get { return material; } }
-		public bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
 	}
 
 	public abstract class MaskableGraphic : Graphic {
-		[SerializeField] bool m_Maskable = true;
-		public bool maskable { get { return m_Maskable; } set { m_Maskable = value; } }
 	}
 
 	public class Image : MaskableGraphic {
@@ -37,13 +33,13 @@ namespace UnityEngine.UI {
 
 	public class Selectable : UIBehaviour {
 		[SerializeField] bool m_Interactable = true;
-		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
+		public bool interactable { get { return m_Interactable; } }
 	}
 
 	public class Button : Selectable {
 		[Serializable] public class ButtonClickedEvent : UnityEvent { }
 		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+		public ButtonClickedEvent onClick { get { return m_OnClick; } }
 	}
 
 	public class Toggle : Selectable {
@@ -62,6 +58,6 @@ namespace UnityEngine.UI {
 		[SerializeField] string m_Text = "";
 		[SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
 		public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-		public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
+		public SubmitEvent onEndEdit { get { return m_OnEndEdit; } }
 	}
 }
