@@ -5,5 +5,9 @@ public interface IPurchaseDelegate
 {
 	void OnInitializeSuccess();
 
+	void OnInitializeFailure(InitializationFailureReason reason);
+
+	void OnPurchaseComplete(string productId);
+
 	void OnPurchaseFailure(string productId, PurchaseFailureReason reason);
 }

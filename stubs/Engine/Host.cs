@@ -36,6 +36,7 @@ namespace UnityEngine {
 		public static void PointerMove(float x, float y) { Input.pointer = new Vector3(x, y, 0f); }
 		public static void PointerUp() { Input.up = true; Input.held = false; }
 		public static void KeyDown(KeyCode key) { Input.keysDown.Add(key); }
+		public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
 
 		// Live objects, active or not, in creation order.
 		public static IEnumerable<GameObject> AllGameObjects { get { return EngineCore.gameObjects.FindAll(g => !g.destroyed); } }

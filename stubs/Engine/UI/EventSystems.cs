@@ -5,6 +5,7 @@ namespace UnityEngine.EventSystems {
 	}
 
 	public interface IPointerDownHandler {
+		void OnPointerDown(PointerEventData eventData);
 	}
 
 	public class PointerEventData {
