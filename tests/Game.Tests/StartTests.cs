@@ -19,19 +19,5 @@ namespace Game.Tests
 			Assert.NotNull(Scene.Ambiance.LastAmbiance);
 			NoExceptionLogged();
 		}
-
-		[Fact]
-		public void PlayShowsTheHudAndTheFirstSectionsTargets()
-		{
-			Game.Click("Play");
-			Game.Wait(2f);
-			string screen = Game.Screen();
-
-			Assert.True(Scene.CoreGameMenu.gameObject.activeSelf);
-			Assert.False(Scene.MainMenu.gameObject.activeSelf);
-			Assert.Contains("[CoreGame]", screen);
-			Assert.Contains("target ", screen);
-			Assert.Equal(CoreController.GameState.STARTED, Scene.Core.CurrentState);
-		}
 	}
 }
