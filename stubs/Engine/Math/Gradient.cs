@@ -53,40 +53,33 @@ namespace UnityEngine {
 		// Linear blend between the keys around time (clamped to 0..1); no keys give white / opaque.
 		public Color Evaluate(float time) {
 			time = Mathf.Clamp01(time);
-			Color c = Color.white;
 			GradientColorKey[] ck = m_ColorKeys;
-			if (ck != null && ck.Length > 0) {
-				if (time <= ck[0].time) c = ck[0].color;
-				else if (time >= ck[ck.Length - 1].time) c = ck[ck.Length - 1].color;
-				else {
-					for (int i = 1; i < ck.Length; i++) {
-						if (time <= ck[i].time) {
-							float span = ck[i].time - ck[i - 1].time;
-							float t = span > 0f ? (time - ck[i - 1].time) / span : 1f;
-							c = Color.LerpUnclamped(ck[i - 1].color, ck[i].color, t);
-							break;
-						}
-					}
-				}
-			}
-			float a = 1f;
 			GradientAlphaKey[] ak = m_AlphaKeys;
-			if (ak != null && ak.Length > 0) {
-				if (time <= ak[0].time) a = ak[0].alpha;
-				else if (time >= ak[ak.Length - 1].time) a = ak[ak.Length - 1].alpha;
-				else {
-					for (int i = 1; i < ak.Length; i++) {
-						if (time <= ak[i].time) {
-							float span = ak[i].time - ak[i - 1].time;
-							float t = span > 0f ? (time - ak[i - 1].time) / span : 1f;
-							a = Mathf.LerpUnclamped(ak[i - 1].alpha, ak[i].alpha, t);
-							break;
-						}
-					}
+			int lo, hi;
+			float t;
+			Color c = Color.white;
+			if (ck != null && Segment(ck.Length, i => ck[i].time, time, out lo, out hi, out t))
+				c = Color.LerpUnclamped(ck[lo].color, ck[hi].color, t);
+			c.a = ak != null && Segment(ak.Length, i => ak[i].time, time, out lo, out hi, out t) ? Mathf.LerpUnclamped(ak[lo].alpha, ak[hi].alpha, t) : 1f;
+			return c;
+		}
+
+		// The keys (sorted by time) around time and how far it is from lo to hi; false when there are none.
+		static bool Segment(int count, Func<int, float> keyTime, float time, out int lo, out int hi, out float t) {
+			lo = hi = 0;
+			t = 0f;
+			if (count == 0) return false;
+			if (time <= keyTime(0)) return true;
+			for (hi = 1; hi < count; hi++) {
+				if (time <= keyTime(hi)) {
+					lo = hi - 1;
+					float span = keyTime(hi) - keyTime(lo);
+					t = span > 0f ? (time - keyTime(lo)) / span : 1f;
+					return true;
 				}
 			}
-			c.a = a;
-			return c;
+			lo = hi = count - 1;
+			return true;
 		}
 	}
 }
