@@ -25,7 +25,11 @@ namespace Example
 					Console.WriteLine(output);
 			}
 			if (Host.QuitRequested)
+			{
+				// what was on screen as the game quit
 				Console.WriteLine("(the game quit)");
+				Console.WriteLine(game.Screen());
+			}
 			return 0;
 		}
 	}

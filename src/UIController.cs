@@ -40,6 +40,20 @@ public class UIController : MonoBehaviour
 		appController.coreGame.onGameContinued.AddListener(OnGameContinued);
 	}
 
+	private void Update()
+	{
+		// The back key goes to the shown menus, the last shown first, until one handles it.
+		if (!Input.GetKeyDown(KeyCode.Escape))
+			return;
+		List<UIMenu> shown = menus.FindAll(menu => menu.gameObject.activeInHierarchy);
+		shown.Sort((a, b) => b.ShownOrder.CompareTo(a.ShownOrder));
+		foreach (UIMenu menu in shown)
+		{
+			if (menu.OnBack())
+				break;
+		}
+	}
+
 	private void OnGameExited()
 	{
 		ShowOnly(mainMenu);

@@ -12,12 +12,20 @@ public class UIMenu : MonoBehaviour
 	[SerializeField]
 	protected AppController appController;
 
+	private static int showCount;
+
+	/// <summary>
+	/// Grows with each Show, so the back key reaches the last shown menu first.
+	/// </summary>
+	public int ShownOrder { get; private set; }
+
 	public virtual void OnSetup()
 	{
 	}
 
 	public virtual void Show()
 	{
+		ShownOrder = ++showCount;
 		gameObject.SetActive(true);
 	}
 

@@ -1,6 +1,9 @@
 // Stand-in for the publisher SDK's entry point: ads shown at once, an unpaid store, cohorts, consent, cross-promotion and game events, all logged.
 using System;
+using System.Collections;
+using System.Globalization;
 using Dalmevan.Sauce.Internal.Analytics;
+using Dalmevan.Sauce.Internal.CrossPromo.Utils;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
@@ -9,8 +12,31 @@ public static class DalmevanSauce
 	private const string PrefsPremium = "DalmevanSauce.Premium";
 	private const string PrefsCohort = "DalmevanSauce_Cohort";
 
+	/// <summary>
+	/// The regions of the EU, the EEA and the UK, where consent applies.
+	/// </summary>
+	private static readonly string[] GdprRegions = { "AT", "BE", "BG", "CY", "CZ", "DE", "DK", "EE", "ES", "FI", "FR", "GR", "HR", "HU", "IE", "IT", "LT", "LU", "LV", "MT", "NL", "PL", "PT", "RO", "SE", "SI", "SK", "IS", "LI", "NO", "GB" };
+
 	private static bool started;
 	private static IPurchaseDelegate purchaseDelegate;
+	private static Answers answers;
+
+	/// <summary>
+	/// The SDK's own object: what the real SDK asks its servers for is answered on the next frame.
+	/// </summary>
+	private class Answers : MonoBehaviour
+	{
+		public void Later(Action answer)
+		{
+			StartCoroutine(NextFrame(answer));
+		}
+
+		private IEnumerator NextFrame(Action answer)
+		{
+			yield return null;
+			answer();
+		}
+	}
 
 	/// <summary>
 	/// Shown/hidden flags of the banner and the cross-promotion.
@@ -151,7 +177,7 @@ public static class DalmevanSauce
 	{
 		Use();
 		CrossPromoShown = true;
-		Log("cross promo shown");
+		Log("cross promo shown, games installed: " + SerializerUtils.GamesInstalled() + ", videos cached: " + SerializerUtils.VideosFromCache());
 	}
 
 	public static void HideCrossPromo()
@@ -183,11 +209,17 @@ public static class DalmevanSauce
 
 	// Consent
 
+	/// <summary>
+	/// Consent applies when the device's region is in the EU, the EEA or the UK.
+	/// </summary>
 	public static void RequestGdprApplicability(Action<bool> callback)
 	{
 		Use();
+		if (answers == null)
+			answers = new GameObject("DalmevanSauce").AddComponent<Answers>();
+		bool applies = Array.IndexOf(GdprRegions, RegionInfo.CurrentRegion.TwoLetterISORegionName) >= 0;
 		if (callback != null)
-			callback(false);
+			answers.Later(() => callback(applies));
 	}
 
 	public static void ShowGDPRBanner()

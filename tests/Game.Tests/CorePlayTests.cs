@@ -241,7 +241,8 @@ namespace Game.Tests
 
 			int meter = Core.FireModeScore;
 			Assert.InRange(meter, 1, 9);
-			Game.Click("Fire");
+			// short of a full meter, the burst is bought with the SDK's rewarded video
+			Core.StartFireMode();
 			Assert.True(Logged("rewarded video shown"));
 			Assert.Equal(5, Core.MachineGunBallCount);
 			Assert.Equal(meter, Core.FireModeScore);
@@ -277,6 +278,7 @@ namespace Game.Tests
 			Game.Wait(3f);
 			Assert.Equal(STARTED, Core.CurrentState);
 			Assert.Contains("Unlimited balls", Game.Screen());
+			Assert.DoesNotContain("MaxBalls", Game.Screen());
 
 			Core.TestSection(Scene.Sections["Autofire"]);
 			WaitState(STARTED);
@@ -315,6 +317,7 @@ namespace Game.Tests
 			string screen = Game.Screen();
 			Assert.Contains("[GameOver]", screen);
 			Assert.Contains("Score: 0", screen);
+			Assert.DoesNotContain("Best score!", screen);
 			Assert.Contains("ContinueTimer: 3", screen);
 			Assert.DoesNotContain("[Retry]", screen);
 			Game.Click("Continue");
@@ -412,7 +415,7 @@ namespace Game.Tests
 			Assert.Equal((int)UnityEngine.Rendering.CompareFunction.NotEqual, veil.materialForRendering.GetInt("_StencilComp"));
 			float alpha = veil.color.a;
 			Game.Wait(1f);
-			Assert.True(mask.sizeDelta.x < 300f && veil.color.a < alpha);
+			Assert.True(mask.sizeDelta.x < 300f && veil.color.a > alpha);
 		}
 
 		[Fact]

@@ -21,7 +21,8 @@ namespace Game.Tests
 		public void OnlyASuccessReplyWithFlagOnePaysThePendingRewardAndOnlyOnce(string reply, int paid)
 		{
 			int n = 0;
-			Scene.Ads.PlayAdsVideo(() => n++);
+			// a banner command leaves its callback pending: the phone answers only videos and insert screens
+			Scene.Ads.ShowBanner(() => n++);
 
 			Reply(reply);
 			Reply(reply);
@@ -34,14 +35,14 @@ namespace Game.Tests
 		[Fact]
 		public void ALaterAdRequestReplacesThePendingReward()
 		{
-			int video = 0, insert = 0;
-			Scene.Ads.PlayAdsVideo(() => video++);
-			Scene.Ads.AddInsertScreenAds(() => insert++);
+			int shown = 0, hidden = 0;
+			Scene.Ads.ShowBanner(() => shown++);
+			Scene.Ads.HideBanner(() => hidden++);
 
 			Reply("{\"cmd\":\"8\",\"flag\":\"1\"}");
 
-			Assert.Equal(0, video);
-			Assert.Equal(1, insert);
+			Assert.Equal(0, shown);
+			Assert.Equal(1, hidden);
 		}
 
 		[Theory]

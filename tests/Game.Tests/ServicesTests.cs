@@ -1,6 +1,7 @@
 // The services' jobs on their stand-ins: store, ads, the native ad bridge, server switches, analytics, attribution, cross-promotion, leaderboard.
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -23,7 +24,7 @@ namespace Game.Tests
 {
 	public abstract class ServicesTestBase : SceneTest
 	{
-		protected const string Init = "{\"cmd\":\"INIT\",\"exit\":\"0\"}";
+		protected const string Init = "{\"cmd\":\"1\",\"exit\":\"0\"}";
 
 		static ServicesTestBase()
 		{
@@ -162,17 +163,12 @@ namespace Game.Tests
 		public void SdkAdsPayOutCallBackAndFollowTheMenus()
 		{
 			Assert.True(DalmevanSauce.BannerShown && DalmevanSauce.CrossPromoShown);
-			Click("Settings");
-			Assert.Null(Game.FindButton("Privacy"));
 			MoPubNativeAdsToggler toggler = UnityEngine.Object.FindObjectOfType<MoPubNativeAdsToggler>();
 			Assert.False(toggler.enabled);
 			Assert.True(toggler.transform.GetChild(0).gameObject.activeSelf);
 
 			Click("Play");
 			Assert.False(DalmevanSauce.CrossPromoShown);
-			Game.Wait(1f);
-			Click("Fire");
-			Assert.Equal(Scene.CoreDef.machineGunBallCount, Scene.Core.MachineGunBallCount);
 			Lose();
 			Click("Continue");
 			Assert.Equal(State.STARTED, State);
@@ -188,7 +184,7 @@ namespace Game.Tests
 			Assert.Equal(2 * won, Scene.App.PendingCurrency);
 			Click("Next");
 			Assert.Equal(2 * won, Scene.App.GetCurrencies());
-			Assert.Equal(3, Host.Log.Count(l => l.Contains("rewarded video shown")));
+			Assert.Equal(2, Host.Log.Count(l => l.Contains("rewarded video shown")));
 			Assert.Equal(2, Host.Log.Count(l => l.Contains("interstitial shown")));
 			Assert.True(Logged("GDPR banner shown"));
 		}
@@ -202,18 +198,45 @@ namespace Game.Tests
 			Scene.Ads.ShowBanner(null);
 			Scene.Ads.HideBanner(null);
 			Scene.Ads.sendID();
-			Assert.Equal(new[] { Init, "{\"cmd\":\"ADD_INSERTSCREEN\"}", "{\"cmd\":\"SHOWBAMNNER\"}", "{\"cmd\":\"HIDEBAMNNER\"}", "{\"cmd\":\"SENDID\"}" }, Sent());
+			Assert.Equal(new[] { Init, "{\"cmd\":\"7\"}", "{\"cmd\":\"10\"}", "{\"cmd\":\"11\"}", "{\"cmd\":\"12\"}" }, Sent());
 
 			Click("CloseSkins");
 			Click("Play");
 			Game.Wait(1f);
 			Click("Fire");
-			Assert.Equal("{\"cmd\":\"PLAY_VIDEO\"}", Sent().Last());
-			Reply("{\"cmd\":\"8\",\"flag\":\"1\"}");
-			Assert.Equal(Scene.Core.CurrentFireModeDef.fireModeUnlockScore, Scene.Core.FireModeScore);
+			// the phone shows the video and answers: the meter fills and the burst starts
+			Assert.Equal("{\"cmd\":\"6\"}", Sent().Last());
+			Assert.True(Logged("=============={\"cmd\":\"8\",\"flag\":\"1\"}"));
+			Assert.Equal(Scene.CoreDef.machineGunBallCount, Scene.Core.MachineGunBallCount);
 
+			// the back key cancels the quit pop-up shown last, then quits the app
+			Click("Back");
 			Game.Key("escape");
+			Assert.False(Scene.ConfirmBack.gameObject.activeSelf);
+			Assert.True(Scene.CoreGameMenu.gameObject.activeSelf);
 			Assert.True(Game.Quit);
+		}
+
+		[Theory]
+		[InlineData("de-DE", true)]
+		[InlineData("en-US", false)]
+		public void PrivacySettingsShowWhereConsentApplies(string culture, bool applies)
+		{
+			CultureInfo before = CultureInfo.CurrentCulture;
+			try
+			{
+				CultureInfo.CurrentCulture = new CultureInfo(culture);
+				CultureInfo.CurrentCulture.ClearCachedData();
+				Restart();
+				Click("Settings");
+				Assert.Equal(applies, Game.Click("Privacy") == "");
+				Assert.Equal(applies, Logged("GDPR settings shown"));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = before;
+				before.ClearCachedData();
+			}
 		}
 
 		[Fact]
@@ -286,9 +309,8 @@ namespace Game.Tests
 		[Fact]
 		public void CrossPromoListsInstalledGamesAndCachedVideosAndRaisesSubscribedEvents()
 		{
-			Assert.Equal("", SerializerUtils.GamesInstalled());
+			Assert.True(Logged("cross promo shown, games installed: , videos cached: "));
 			DalmevanCrossPromo.Info.GamesInstalled.AddRange(new[] { Asset("v1", "com.a"), Asset("v2", "com.b") });
-			Assert.Equal("com.a,com.b", SerializerUtils.GamesInstalled());
 
 			Directory.CreateDirectory(CacheManager.CacheDirectory);
 			foreach (var (file, text) in new[] { ("a.mp4", JsonUtility.ToJson(Asset("v1", "com.a"))), ("b.mp4", "not an asset"), ("c.mp4", null), ("d.mp4", JsonUtility.ToJson(Asset("v4", "com.d"))) })
@@ -297,7 +319,8 @@ namespace Game.Tests
 				if (text != null)
 					PlayerPrefs.SetString(PlayerPrefsUtils.GetKey(CacheManager.CacheDirectory + file), text);
 			}
-			Assert.Equal("v1,v4", SerializerUtils.VideosFromCache());
+			Scene.MainMenu.Show();
+			Assert.True(Logged("cross promo shown, games installed: com.a,com.b, videos cached: v1,v4"));
 			Assert.Null(PlayerPrefsUtils.GetAsset(PlayerPrefsUtils.GetKey(CacheManager.CacheDirectory + "b.mp4")));
 
 			var events = new EventManager();

@@ -1,7 +1,8 @@
-// Stand-in for the engine's Java bridge: the phone's activity records and logs every call and keeps the listener proxy.
+// Stand-in for the engine's Java bridge: the phone's activity records and logs every call, keeps the listener proxy, and its ad layer answers a video or insert screen at once.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Newtonsoft.Json;
 
 namespace UnityEngine {
 	public class AndroidJavaObject : IDisposable {
@@ -29,6 +30,15 @@ namespace UnityEngine {
 			Calls.Add((method, args));
 			if (method == "setListener" && args.Length == 1 && args[0] is AndroidJavaProxy) Listener = (AndroidJavaProxy)args[0];
 			Debug.Log("Android " + className + "." + method + "(" + string.Join(", ", Array.ConvertAll(args, a => a == null ? "null" : a.ToString())) + ")");
+			if (method == "receiveUnityMessage" && Listener != null && args.Length == 1 && args[0] is string) Answer((string)args[0]);
+		}
+
+		// The ad layer shows the ad at once: a video (cmd 6) is answered with cmd 8, an insert screen (cmd 7) with cmd 9, both flag 1.
+		void Answer(string message) {
+			string cmd;
+			if (!JsonConvert.DeserializeObject<Dictionary<string, string>>(message).TryGetValue("cmd", out cmd)) return;
+			string answer = cmd == "6" ? "8" : cmd == "7" ? "9" : null;
+			if (answer != null) Listener.Invoke("sendToUnity", new object[] { "{\"cmd\":\"" + answer + "\",\"flag\":\"1\"}" });
 		}
 
 		public void Dispose() { }
