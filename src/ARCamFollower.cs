@@ -27,7 +27,7 @@ public class ARCamFollower : MonoBehaviour
         follower = followingCamTransform;
         followerCam = followingCam;
         
-        originialPos = followingCamTransform.transform.position;
+        originialPos = followingCamTransform.localPosition;
         originalRot = followingCamTransform.localRotation;
         originalProjMatrix = followingCam.projectionMatrix;
     }

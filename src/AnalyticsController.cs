@@ -72,11 +72,12 @@ public class AnalyticsController : MonoBehaviour {
 		}
 
 		// Each finished section is reported first. Only the last one also reports a win, in its
-		// own try block so a failure above cannot block it.
+		// own try block so a failure above cannot block it; a challenge's win is reported as
+		// completed.
 		if (app.coreGame.IsLastSection) {
 			try {
 				DalmevanSauce.OnGameFinished (true, app.coreGame.Score);
-				GameAnalytics.NewDesignEvent ("Level:" + app.GetPlayerLevel ().ToString () + ":Won");
+				if (app.coreGame.CurrentChallenge == null) GameAnalytics.NewDesignEvent ("Level:" + app.GetPlayerLevel ().ToString () + ":Won");
 			} catch (System.Exception e) {
 				Debug.LogException (e);
 			}

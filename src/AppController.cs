@@ -786,6 +786,7 @@ public class AppController : MonoBehaviour, IPurchaseDelegate
         if (!savedDataController.SavedData.seenChallengesGroup.Contains(group.name))
         {
             savedDataController.SavedData.seenChallengesGroup.Add(group.name);
+            savedDataController.SaveData();
             onChallmengesSeenListChanged.Invoke();
         }
     }

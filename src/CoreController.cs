@@ -598,9 +598,9 @@ public class CoreController : MonoBehaviour
 	{
 		this.currentSectionPrefab = prefab;
 		// Balls left over from the previous section carry over as extra balls, before
-		// RemainingBallCount is reset below. On the first section both counts are already zero
-		// from Warmup.
-		this.ExtraBallCount += this.RemainingBallCount;
+		// RemainingBallCount is reset below; an unlimited section's negative count carries none.
+		// On the first section both counts are already zero from Warmup.
+		this.ExtraBallCount += Mathf.Max(0, this.RemainingBallCount);
 		this.CurrentSection = PoolsManager.InstantiatePrefab<Section>(prefab, this.instanceCont, default(Vector3), default(Quaternion), false);
 		this.CurrentSection.name = prefab.name;
 		this.CurrentSection.gameObject.SetActive(true);
@@ -1009,8 +1009,10 @@ public class CoreController : MonoBehaviour
 	public void Continue()
 	{
 		// Continue adds balls and goes straight back to STARTED without resetting
-		// lastBallThrowTime. The new balls keep Update from calling game over again right away.
+		// lastBallThrowTime. The new balls keep Update from calling game over again right away,
+		// and a section timer starts again from the next shot.
 		this.RemainingBallCount += this.coreDef.continueBallCount;
+		this.firstBallTime = -1f;
 		this.CurrentState = CoreController.GameState.STARTED;
 		this.onGameContinued.Invoke();
 		this.ContinueUsed = true;

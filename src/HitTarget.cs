@@ -39,6 +39,8 @@ public class HitTarget : MonoBehaviour {
 	private BrokenElem[] elems;
 	
 	private Vector3 lastVelocity;
+
+	private float baseMass;
 	
 	/// <summary>
 	/// Bodies stay kinematic until Activate so stacks don't collapse before play.
@@ -52,8 +54,10 @@ public class HitTarget : MonoBehaviour {
 			foreach (BrokenElem elem in elems) elem.OnStart();				
 		}
 		
-		if (body)
+		if (body) {
+			baseMass = body.mass;
 			body.isKinematic = true;
+		}
 	}
 	
 	public void OverrideHitCount (int newHitCount) {
@@ -103,9 +107,9 @@ public class HitTarget : MonoBehaviour {
 	private void UpdateMass () {
 		if (body) {
 			Vector3 s = transform.lossyScale;
-			// Multiplies the current mass, so each call compounds: modifier 0.5, mass 2, scale 2
-			// gives 8, then 32.
-			float m = coreDef.targetsMassModifier * body.mass * s.x * s.y * s.z;
+			// Scales the mass the body woke with, so every call gives the same: modifier 0.5,
+			// mass 2, scale 2 gives 8.
+			float m = coreDef.targetsMassModifier * baseMass * s.x * s.y * s.z;
 			body.mass = m;
 		}
 	}

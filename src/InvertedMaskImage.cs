@@ -8,6 +8,10 @@ using UnityEngine.UI;
 public class InvertedMaskImage : Image {
 	public override Material materialForRendering {
 		get {
+			// Copied from the base material each time, so the mask's stencil and later material
+			// changes show.
+			mat = new Material(base.materialForRendering);
+			mat.SetInt("_StencilComp", (int) CompareFunction.NotEqual);
 			return mat;
 		}
 	}

@@ -33,6 +33,8 @@ public class UIBannerBG : MonoBehaviour
     {
         // Premium users see neither banner background, and non-premium users see exactly one of
         // the two.
+        lastWidth = Screen.width;
+        lastHeight = Screen.height;
         bool notPremium = !DalmevanSauce.IsPremium();
         targetDefault.gameObject.SetActive(notPremium && !IsPhoneX());
         targetIphoneX.gameObject.SetActive(notPremium && IsPhoneX());

@@ -179,6 +179,7 @@ public class UICoreGame : UIMenu
         {
             SpawnNewLevel();
             CreateSections();
+            RefreshSlots();
         }
         else
         {
@@ -218,11 +219,11 @@ public class UICoreGame : UIMenu
 
     private void UpdateEndGameMask(float ratio)
     {
-        // Ratio 1 gives the full mask size and end colour; ratio 0 shrinks it to zero with the
-        // start colour, e.g. 0.5 with a full size of 800 gives 400 x 400.
+        // Ratio 1 gives the full mask size and start colour; ratio 0 shrinks it to zero with the
+        // end colour, e.g. 0.5 with a full size of 800 gives 400 x 400.
         float size = ratio * endGameMaskFullSize;
         endGameMask.sizeDelta = new Vector2(size, size);
-        maskImage.color = Color.Lerp(maskStartColor, maskEndColor, ratio);
+        maskImage.color = Color.Lerp(maskEndColor, maskStartColor, ratio);
     }
 
     public void Update()

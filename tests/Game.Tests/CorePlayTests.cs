@@ -302,6 +302,9 @@ namespace Game.Tests
 			TapSky(1);
 			Game.Wait(12.1f);
 			Assert.Equal(GAME_OVER, Core.CurrentState);
+			Game.Click("Continue");
+			Game.Wait(1f);
+			Assert.Equal(STARTED, Core.CurrentState);
 		}
 
 		[Fact]
@@ -461,8 +464,10 @@ namespace Game.Tests
 			WaitState(STARTED);
 			HitTarget tough = Core.CurrentSection.transform.Find("GlassWall/ToughGlass").GetComponent<HitTarget>();
 			Assert.Equal(2, tough.RemainingHitCount);
+			float mass = tough.GetComponent<Rigidbody>().mass;
 			TapAt(Target("ToughGlass"));
 			Assert.Equal(1, tough.RemainingHitCount);
+			Assert.Equal(mass, tough.GetComponent<Rigidbody>().mass);
 			Assert.Equal(3, tough.GetComponentsInChildren<BrokenElem>().Length);
 			TapAt(Game.StageObjects().First(o => o.Object == tough.gameObject), 1.5f);
 			Assert.True(tough.Dead);

@@ -56,10 +56,13 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData(null, 7)]
-		[InlineData("C", 0)]
-		public void KeptBallsCarryOverOnlyWithTheFeature(string cohort, int extra)
+		[InlineData(null, 7, false)]
+		[InlineData("C", 0, false)]
+		[InlineData(null, 0, true)]
+		public void KeptBallsCarryOverOnlyWithTheFeature(string cohort, int extra, bool unlimitedFirst)
 		{
+			if (unlimitedFirst)
+				Scene.CoreDef.defaultLevels[0].forcedSections[0] = Scene.Sections["Bonus_Unlimited"];
 			Seed(cohort);
 			Play();
 			TapSky(1);

@@ -90,6 +90,7 @@ namespace Game.Tests
 			Game.Wait(1f);
 			Assert.Equal(first, Scene.Core.CurrentSection.name);
 			Assert.Contains("target ", Game.Screen());
+			Assert.Contains("SectionSlot {Current}", Game.Screen());
 		}
 
 		[Fact]

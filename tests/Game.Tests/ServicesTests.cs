@@ -157,6 +157,11 @@ namespace Game.Tests
 			Assert.False(DalmevanSauce.IsPremium());
 			Assert.NotNull(Game.FindButton("NoAds"));
 			Assert.True(bannerBg.activeSelf);
+
+			Host.SetScreen(1080, 2340);
+			Click("NoAds");
+			Assert.False(bannerBg.activeSelf);
+			Assert.True(Host.AllGameObjects.First(g => g.name == "BannerIphoneX").activeSelf);
 		}
 
 		[Fact]
