@@ -1,5 +1,6 @@
 // Test base: a fresh save folder and a freshly built scene for each test, driven as the example's commands drive it.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -19,6 +20,8 @@ namespace Game.Tests
 
 		protected SceneTest()
 		{
+			// The screens and logs format numbers in the current culture; the tests read them as written in the invariant one.
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 			Directory.CreateDirectory(saveDir);
 			Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", saveDir);
 			Start();
