@@ -1,7 +1,7 @@
 /// <summary>
 /// Outcome of one game: score, currency won, and whether it was doubled.
 /// </summary>
-public class GameResultcorecon {
+public class GameResult {
 	public int score;
 	public int currencyWon;
 	public bool doubled;
