@@ -521,13 +521,11 @@ public class CoreController : MonoBehaviour
 		}
 		if (this.CurrentChallenge != null)
 		{
-			Section prefab = this.CurrentChallenge.sections[this.CurrentSectionIdx];
-			this.CreateSection(prefab);
+			this.CreateSection(this.CurrentChallenge.sections[this.CurrentSectionIdx]);
 		}
 		else if (this.currentLevelDef.forcedSections.Count > this.CurrentSectionIdx)
 		{
-			Section prefab2 = this.currentLevelDef.forcedSections[this.CurrentSectionIdx];
-			this.CreateSection(prefab2);
+			this.CreateSection(this.currentLevelDef.forcedSections[this.CurrentSectionIdx]);
 		}
 		else if (this.IsBossSection)
 		{
@@ -556,42 +554,37 @@ public class CoreController : MonoBehaviour
 
 	public void CreateBasicSection()
 	{
-		List<SectionPoolElem> pool = this.coreDef.basicSections;
-		Section prefab = this.DrawSection(pool);
-		this.CreateSection(prefab);
+		this.CreateSection(this.DrawSection(this.coreDef.basicSections));
 	}
 
 	public void CreateBossSection()
 	{
-		List<SectionPoolElem> pool = (!this.IsBigBoss()) ? this.coreDef.bossSections : this.coreDef.bigBossSections;
-		Section prefab = this.DrawSection(pool);
-		this.CreateSection(prefab);
+		this.CreateSection(this.DrawSection(this.IsBigBoss() ? this.coreDef.bigBossSections : this.coreDef.bossSections));
 	}
 
 	public void CreateBonusSection()
 	{
 		List<SectionPoolElem> pool = this.coreDef.bonus_Tinf_Sections;
-		bool flag = UniqueInstance<FeaturesController>.Instance.IsFeatureActive(FeaturesController.FEAT_BONUS_CHEST, true);
-		bool flag2 = UniqueInstance<FeaturesController>.Instance.IsFeatureActive(FeaturesController.FEAT_BONUS_TINF, true);
-		bool flag3 = UniqueInstance<FeaturesController>.Instance.IsFeatureActive(FeaturesController.FEAT_BONUS_BINF, true);
-		if (flag)
+		bool bonusChest = UniqueInstance<FeaturesController>.Instance.IsFeatureActive(FeaturesController.FEAT_BONUS_CHEST, true);
+		bool bonusTinf = UniqueInstance<FeaturesController>.Instance.IsFeatureActive(FeaturesController.FEAT_BONUS_TINF, true);
+		bool bonusBinf = UniqueInstance<FeaturesController>.Instance.IsFeatureActive(FeaturesController.FEAT_BONUS_BINF, true);
+		if (bonusChest)
 		{
 			pool = this.coreDef.bonus_Chest_Sections;
 		}
-		else if (flag2 && flag3)
+		else if (bonusTinf && bonusBinf)
 		{
 			pool = this.coreDef.bonus_Tinf_BInf_Sections;
 		}
-		else if (flag2)
+		else if (bonusTinf)
 		{
 			pool = this.coreDef.bonus_Tinf_Sections;
 		}
-		else if (flag3)
+		else if (bonusBinf)
 		{
 			pool = this.coreDef.bonus_BInf_Sections;
 		}
-		Section prefab = this.DrawSection(pool);
-		this.CreateSection(prefab);
+		this.CreateSection(this.DrawSection(pool));
 	}
 
 	public void CreateSection(Section prefab)
@@ -612,16 +605,16 @@ public class CoreController : MonoBehaviour
 		this.RemainingBallCount = this.CurrentSection.ballCount;
 		this.MachineGunBallCount = 0;
 		this.nextAutofireTime = 0f;
-		HitTarget[] componentsInChildren = this.CurrentSection.GetComponentsInChildren<HitTarget>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		HitTarget[] targets = this.CurrentSection.GetComponentsInChildren<HitTarget>();
+		for (int i = 0; i < targets.Length; i++)
 		{
-			HitTarget targets = componentsInChildren[i];
-			// The closure copies the loop variable into targets so that each listener reports its
+			HitTarget target = targets[i];
+			// The closure copies the loop variable into target so that each listener reports its
 			// own target. Listeners are added on every CreateSection, and Cleanup destroys the old
 			// section, so they do not pile up on live targets.
-			targets.onDeath.AddListener(delegate
+			target.onDeath.AddListener(delegate
 			{
-				this.OnTargetDeath(targets);
+				this.OnTargetDeath(target);
 			});
 		}
 		this.TrySpawnBombPickup();
@@ -634,19 +627,19 @@ public class CoreController : MonoBehaviour
 		{
 			return;
 		}
-		float num = this.coreDef.bombBallSpawnChanceDefault;
+		float spawnChance = this.coreDef.bombBallSpawnChanceDefault;
 		if (UniqueInstance<FeaturesController>.Instance.IsFeatureActive(FeaturesController.FEAT_FIRE_BALL_SLOW_CHANCE_100_BOSS, true))
 		{
 			if (this.IsLastSection)
 			{
-				num = 1f;
+				spawnChance = 1f;
 			}
 			else
 			{
-				num = 0f;
+				spawnChance = 0f;
 			}
 		}
-		if (this.random.NextDouble() < (double)num)
+		if (this.random.NextDouble() < spawnChance)
 		{
 			BombBallPickup bombPickup = PoolsManager.InstantiatePrefab<BombBallPickup>(this.coreDef.bombBallPickup, this.instanceCont, default(Vector3), default(Quaternion), false);
 			bombPickup.gameObject.SetActive(true);
@@ -664,25 +657,25 @@ public class CoreController : MonoBehaviour
 			return;
 		}
 		// This reuses the bomb spawn chance as the default machine-gun chance.
-		float num = this.coreDef.bombBallSpawnChanceDefault;
+		float spawnChance = this.coreDef.bombBallSpawnChanceDefault;
 		if (UniqueInstance<FeaturesController>.Instance.IsFeatureActive(FeaturesController.FEAT_MACHINE_GUN_CHANCE_100_BOSS, true))
 		{
 			if (this.IsLastSection)
 			{
-				num = 1f;
+				spawnChance = 1f;
 			}
 			else
 			{
-				num = 0f;
+				spawnChance = 0f;
 			}
 		}
-		if (this.random.NextDouble() < (double)num)
+		if (this.random.NextDouble() < spawnChance)
 		{
-			BombBallPickup bombPickup = PoolsManager.InstantiatePrefab<BombBallPickup>(this.coreDef.machineGunPickup, this.instanceCont, default(Vector3), default(Quaternion), false);
-			bombPickup.gameObject.SetActive(true);
-			bombPickup.onPickup.AddListener(delegate
+			BombBallPickup machineGunPickup = PoolsManager.InstantiatePrefab<BombBallPickup>(this.coreDef.machineGunPickup, this.instanceCont, default(Vector3), default(Quaternion), false);
+			machineGunPickup.gameObject.SetActive(true);
+			machineGunPickup.onPickup.AddListener(delegate
 			{
-				this.OnPickupMachineGun(bombPickup);
+				this.OnPickupMachineGun(machineGunPickup);
 			});
 		}
 	}
@@ -701,11 +694,11 @@ public class CoreController : MonoBehaviour
 
 	public void Cleanup()
 	{
-		foreach (Transform transform in this.instanceCont)
+		foreach (Transform child in this.instanceCont)
 		{
 			// Destroy takes effect at the end of the frame, so objects cleared here still exist
 			// until then.
-			UnityEngine.Object.Destroy(transform.gameObject);
+			UnityEngine.Object.Destroy(child.gameObject);
 		}
 	}
 
@@ -743,9 +736,9 @@ public class CoreController : MonoBehaviour
 		// The delay depends on the section type. The last section uses delayPostLevel, even when
 		// it holds a boss. Otherwise a boss section uses delayPostBoss, and any other section uses
 		// delayPostSection. The section's own addPostDelay is added on top.
-		float num = (!this.IsLastSection) ? ((!(this.CurrentSection.Boss != null)) ? this.coreDef.delayPostSection : this.coreDef.delayPostBoss) : this.coreDef.delayPostLevel;
-		num += this.CurrentSection.addPostDelay;
-		this.nextStateTime = Time.time + num;
+		float delay = (!this.IsLastSection) ? ((this.CurrentSection.Boss == null) ? this.coreDef.delayPostSection : this.coreDef.delayPostBoss) : this.coreDef.delayPostLevel;
+		delay += this.CurrentSection.addPostDelay;
+		this.nextStateTime = Time.time + delay;
 		// Unused balls score a bonus. Example: 3 balls, extraBallScoreLevelMul 10, multiplier 2
 		// gives 60. If the extra-balls feature is on, those balls are kept, and CreateSection
 		// turns them into extra balls for the next section.
@@ -770,12 +763,11 @@ public class CoreController : MonoBehaviour
 
 	public void WinCurrencies()
 	{
-		CurrencySpawner componentInChildren = base.GetComponentInChildren<CurrencySpawner>();
-		if (componentInChildren != null)
+		CurrencySpawner spawner = base.GetComponentInChildren<CurrencySpawner>();
+		if (spawner != null)
 		{
-			int winLevelCurrenciesCount = this.coreDef.winLevelCurrenciesCount;
-			this.onWinCurrency.Invoke(winLevelCurrenciesCount);
-			componentInChildren.Spawn(this.coreDef, winLevelCurrenciesCount);
+			this.onWinCurrency.Invoke(this.coreDef.winLevelCurrenciesCount);
+			spawner.Spawn(this.coreDef, this.coreDef.winLevelCurrenciesCount);
 		}
 	}
 
@@ -879,19 +871,18 @@ public class CoreController : MonoBehaviour
 	{
 		// The shot direction is offset by ballDeltaRot. The rotated vector is also used for the
 		// extra ball and for the cannon's aim.
-		Vector3 vector = Quaternion.Euler(this.coreDef.ballDeltaRot) * dir;
-		this.ThrowBall(vector, false, explosing, fire);
+		Vector3 shotDir = Quaternion.Euler(this.coreDef.ballDeltaRot) * dir;
+		this.ThrowBall(shotDir, false, explosing, fire);
 		this.onThrowBall.Invoke();
 		this.CurrentCanon.Shoot();
-		this.SetCanonRotation(vector);
+		this.SetCanonRotation(shotDir);
 		UniqueInstance<CreativeAppController>.Instance.TryPlayReplacedFx(this.shootFx, this.fxShootCont, this.instanceCont);
 		// Each normal shot with extra balls left fires one more ball, rotated by
 		// extraBallDeltaRot. Machine-gun shots pass withExtra false and never use extra balls.
 		if (withExtra && this.ExtraBallCount > 0)
 		{
 			this.ExtraBallCount--;
-			Quaternion quaternion = Quaternion.Euler(this.coreDef.extraBallDeltaRot);
-			this.ThrowBall(quaternion * vector, true, explosing, explosing);
+			this.ThrowBall(Quaternion.Euler(this.coreDef.extraBallDeltaRot) * shotDir, true, explosing, explosing);
 			this.onThrowExtraBall.Invoke();
 		}
 		// -1 marks that no ball has been fired since ActivateSection. The section timeout in
@@ -904,7 +895,7 @@ public class CoreController : MonoBehaviour
 
 	private void ThrowBall(Vector3 dir, bool extra, bool explosing, bool fire)
 	{
-		ThrowedObject throwedObject = PoolsManager.InstantiatePrefab<ThrowedObject>((!(this.OverrideBall != null)) ? this.coreDef.throwedObjPrefab : this.OverrideBall, this.instanceCont, default(Vector3), default(Quaternion), false);
+		ThrowedObject throwedObject = PoolsManager.InstantiatePrefab<ThrowedObject>((this.OverrideBall == null) ? this.coreDef.throwedObjPrefab : this.OverrideBall, this.instanceCont, default(Vector3), default(Quaternion), false);
 		throwedObject.transform.position = this.GetThrowOrigin().position;
 		throwedObject.Setup(extra, explosing, fire);
 		throwedObject.gameObject.SetActive(true);
@@ -1066,9 +1057,9 @@ public class CoreController : MonoBehaviour
 
 	public void SetCanonPrefab(Canon canonPrefab)
 	{
-		foreach (Transform transform in this.canonCont.transform)
+		foreach (Transform child in this.canonCont.transform)
 		{
-			UnityEngine.Object.Destroy(transform.gameObject);
+			UnityEngine.Object.Destroy(child.gameObject);
 		}
 		this.CurrentCanon = PoolsManager.InstantiatePrefab<Canon>(canonPrefab, this.canonCont.transform, default(Vector3), default(Quaternion), false);
 		this.CurrentCanon.gameObject.SetActive(true);
@@ -1096,8 +1087,7 @@ public class CoreController : MonoBehaviour
 		{
 			// On the right cannon, the aim is shifted by the offset between the two cannon
 			// positions before it is applied.
-			Vector3 b = this.rightCanonPos.position - this.defaultCanonPos.position;
-			launchDir -= b;
+			launchDir -= this.rightCanonPos.position - this.defaultCanonPos.position;
 		}
 		this.CurrentCanon.SetDir(launchDir);
 	}
