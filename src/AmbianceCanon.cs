@@ -11,7 +11,7 @@ public class AmbianceCanon : MonoBehaviour
 		if (renderer != null)
         {
             // The shared material means later cannon skin changes apply without reassigning it.
-            renderer.sharedMaterial = UniqueInstance<AmbianceController>.Instance.CanonMatRef;
+            renderer.sharedMaterial = UniqueInstance<AmbianceController>.Instance.CanonMat;
         }
 	}
 	

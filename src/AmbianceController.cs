@@ -20,7 +20,7 @@ public class AmbianceController : UniqueInstance<AmbianceController>
 
     //canon
     [SerializeField] Material canonMatRef;
-    public Material CanonMatRef{get;private set;}
+    public Material CanonMat{get;private set;}
     
     //target
     [SerializeField] Material targetMatRef;
@@ -87,7 +87,7 @@ public class AmbianceController : UniqueInstance<AmbianceController>
         // Copies are made so runtime colour changes never alter the referenced material assets.
         BallMat = new Material(ballMatRef);
         ExtraBallMat = new Material(extraBallMatRef);
-        CanonMatRef = new Material(canonMatRef);
+        CanonMat = new Material(canonMatRef);
         
         GlassTargetsMat = new Material(glassTargetMatRef);
 
@@ -161,8 +161,7 @@ public class AmbianceController : UniqueInstance<AmbianceController>
         // LastAmbiance must already be set by an earlier level start.
         if(app.coreGame.IsBigBoss())
         {
-            AmbianceDef def = LastAmbiance.bossVariant;
-            SetAmbiance(def);
+            SetAmbiance(LastAmbiance.bossVariant);
         }
     }
 
@@ -182,15 +181,15 @@ public class AmbianceController : UniqueInstance<AmbianceController>
         return randomAmbiancesPool;
     }
 
-    public void UpdateAmbiance(int index)
+    public void UpdateAmbiance(int level)
     {
         List<AmbianceDef> pool = GetAmbiancesPool();
 
         // The int max of Random.Range is exclusive. An empty pool still gives 0, and pool[0] then
         // throws.
-        int _index = UnityEngine.Random.Range(0, pool.Count);
+        int index = UnityEngine.Random.Range(0, pool.Count);
 
-        AmbianceDef def = pool[_index];
+        AmbianceDef def = pool[index];
         SetAmbiance(def);
     }
 
@@ -226,7 +225,7 @@ public class AmbianceController : UniqueInstance<AmbianceController>
         {
             // The step is i/count, so the last material never reaches the gradient end. Example:
             // with 4 materials the steps are 0, 0.25, 0.5 and 0.75.
-            float pct = (float)i/(float)targetsMatCount;
+            float pct = (float)i/targetsMatCount;
             var gradient = ForcedTargetSkin == null ? def.targetsColorGradient : ForcedTargetSkin.colorGradient;
             
             TargetsMat[i].color = gradient.Evaluate(pct);
@@ -306,8 +305,8 @@ public class AmbianceController : UniqueInstance<AmbianceController>
 
     void ApplyCanonSkin(CanonSkinDef skinDef)
     {
-        CanonMatRef.mainTexture = skinDef.canonTexture;
-        CanonMatRef.color = skinDef.canonColor;
+        CanonMat.mainTexture = skinDef.canonTexture;
+        CanonMat.color = skinDef.canonColor;
 
         // A forced ball skin overrides the ball look of any cannon skin.
         BallMat.color = ForcedBallSkin == null ? skinDef.ballsColor : ForcedBallSkin.ballsColor;

@@ -500,8 +500,8 @@ namespace Game.Tests
 			Assert.Same(amb.BallMat, Mat(Scene.Stage.GetComponentInChildren<AmbianceBallMat>()));
 			Assert.Equal(Scene.App.CurrentCanonSkin.ballsColor, amb.BallMat.color);
 			Assert.Same(amb.ExtraBallMat, Mat(Core.transform.Find("ExtraChest/ExtraBallsInCrate/Extra1")));
-			Assert.All(Scene.CanonContainer.GetComponentsInChildren<AmbianceCanon>(), c => Assert.Same(amb.CanonMatRef, Mat(c)));
-			Assert.Equal(Scene.App.CurrentCanonSkin.canonColor, amb.CanonMatRef.color);
+			Assert.All(Scene.CanonContainer.GetComponentsInChildren<AmbianceCanon>(), c => Assert.Same(amb.CanonMat, Mat(c)));
+			Assert.Equal(Scene.App.CurrentCanonSkin.canonColor, amb.CanonMat.color);
 			Assert.Same(amb.GroundMat, Mat(UnityEngine.Object.FindObjectOfType<AmbianceGround>()));
 			Assert.Equal(def.groundColor, amb.GroundMat.color);
 			Assert.Same(amb.HorizonMat, Mat(UnityEngine.Object.FindObjectOfType<AmbianceHorizon>()));
