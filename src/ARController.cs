@@ -78,10 +78,10 @@ public class ARController : MonoBehaviour, ITrackableEventHandler
 
     [ContextMenu("INIT")]
     public void InitAR() {
-        var _arBG = arCam.GetComponentInChildren<BackgroundPlaneBehaviour>();
-        if (_arBG)
+        var arBackground = arCam.GetComponentInChildren<BackgroundPlaneBehaviour>();
+        if (arBackground)
         {
-            _arBG.gameObject.layer = arLayer;
+            arBackground.gameObject.layer = arLayer;
         }
 
         if (planeFinder.PlaneIndicator != null)

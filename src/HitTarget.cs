@@ -224,14 +224,14 @@ public class HitTarget : MonoBehaviour {
 
 	private IEnumerator Destroy () {
 		// Shrinks uniformly from 1 to 0 over 2 seconds, e.g. 0.75 after 0.5 s, then destroys.
-		float t = 2f;		
-		float duration = t;
-        while (duration > 0f) {
-            float scale = duration / t;
+		float shrinkDuration = 2f;		
+		float timeLeft = shrinkDuration;
+        while (timeLeft > 0f) {
+            float scale = timeLeft / shrinkDuration;
 		    transform.localScale = new Vector3(scale, scale, scale);
             yield return new WaitForEndOfFrame();
 
-            duration -= Time.deltaTime;
+            timeLeft -= Time.deltaTime;
         }
 
 	    Destroy(gameObject);

@@ -24,7 +24,7 @@ public class MovingPlatforme : MonoBehaviour
     private bool local;
 
     private Vector3 p1;
-    private Vector3 P2;
+    private Vector3 p2;
 
     private float startTime;
 
@@ -74,7 +74,7 @@ public class MovingPlatforme : MonoBehaviour
         {
             p1 = bodyToMove.transform.position;
         }
-        P2 = p1 + moveDelta;
+        p2 = p1 + moveDelta;
     }
 
     private void FixedUpdate()
@@ -88,7 +88,7 @@ public class MovingPlatforme : MonoBehaviour
             // PingPong with division gives a value from 0 to 1 and back; with a duration of 2, t=3
             // gives 0.5 on the way back.
             float alpha = Mathf.PingPong(Time.time - startTime, moveDuration) / moveDuration;
-            var curPos = Vector3.Lerp(p1, P2, moveCurve.Evaluate(alpha));
+            var curPos = Vector3.Lerp(p1, p2, moveCurve.Evaluate(alpha));
 
             if (bodyToMove)
                 bodyToMove.MovePosition(curPos);
@@ -104,14 +104,14 @@ public class MovingPlatforme : MonoBehaviour
             Quaternion currRot = bodyToMove ? bodyToMove.rotation : local ? transform.localRotation : transform.rotation;
             // Uses Time.deltaTime inside FixedUpdate, which Unity reports as the fixed step here.
             Quaternion deltaRot = Quaternion.Euler(0f, rotationSpeed * Time.deltaTime, 0f);
-            Quaternion mult = currRot * deltaRot;
+            Quaternion newRot = currRot * deltaRot;
 
             if (bodyToMove)
-                bodyToMove.MoveRotation(mult);
+                bodyToMove.MoveRotation(newRot);
             else if (local)
-                transform.localRotation = mult;
+                transform.localRotation = newRot;
             else
-                transform.rotation = mult;
+                transform.rotation = newRot;
         }
     }
 }

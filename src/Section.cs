@@ -37,9 +37,9 @@ public class Section : MonoBehaviour
         // Inactive children are included so disabled groups are still set up.
         targetsGroup = GetComponentsInChildren<TargetsGroup>(true);
 
-        foreach (var saet in targetsGroup)
+        foreach (var group in targetsGroup)
         {
-            saet.Setup(coreDef);
+            group.Setup(coreDef);
         }
 
         // Only the first Boss found is used.

@@ -202,7 +202,7 @@ public class UICoreGame : UIMenu
 
     private void OnThrowBall()
     {
-        // Hide the hint on a throw and bring it back after shootTuteReappearDelay unless OnScore
+        // Hide the hint on a throw and bring it back after shootTutoReappearDelay unless OnScore
         // stops the coroutine first.
         if (shootTuto.gameObject.activeSelf)
         {
@@ -293,21 +293,21 @@ public class UICoreGame : UIMenu
         sectionTimer.gameObject.SetActive(timerLimit && started);
         if (timerLimit)
         {
-            float maxDuration = appController.coreGame.CurrentSection.durationMax;
+            float timeLeft = appController.coreGame.CurrentSection.durationMax;
             // firstBallTime of 0 or less means no ball yet, so the timer holds at its full
             // duration.
             if (appController.coreGame.firstBallTime > 0)
             {
                 // With durationMax 20 and 5 s since the first ball, shows "15.0s" and ratio 0.75;
                 // clamping keeps it within 0 to durationMax.
-                maxDuration = Mathf.Clamp((appController.coreGame.CurrentSection.durationMax -
-                                           (Time.time - appController.coreGame.firstBallTime)), 0,
+                timeLeft = Mathf.Clamp((appController.coreGame.CurrentSection.durationMax -
+                                        (Time.time - appController.coreGame.firstBallTime)), 0,
                     appController.coreGame.CurrentSection.durationMax);
             }
 
-            sectionTimer.text = string.Format("{0:0.0}s", Mathf.Max(0, maxDuration));
+            sectionTimer.text = string.Format("{0:0.0}s", Mathf.Max(0, timeLeft));
 
-            float ratio = maxDuration / appController.coreGame.CurrentSection.durationMax;
+            float ratio = timeLeft / appController.coreGame.CurrentSection.durationMax;
             UpdateEndGameMask(ratio);
         }
 

@@ -101,9 +101,9 @@ public class UIDebug : MonoBehaviour
     /// </summary>
     void AddSearchResult(UnityEngine.Events.UnityAction action, string name)
     {
-        var b = Instantiate(searchResultButtonPrefab, searchResultList);
-        b.onClick.AddListener(action);
-        b.GetComponentInChildren<Text>().text = name;
+        var button = Instantiate(searchResultButtonPrefab, searchResultList);
+        button.onClick.AddListener(action);
+        button.GetComponentInChildren<Text>().text = name;
     }
 
     public void OpenCABalls()
@@ -244,10 +244,10 @@ public class UIDebug : MonoBehaviour
     /// <summary>
     /// Invalid text leaves the colour as it was. The field keeps what was typed.
     /// </summary>
-    void onEditBgColor(string arg0) 
+    void onEditBgColor(string hex) 
     {
         Color col;
-        if (ColorUtility.TryParseHtmlString(arg0, out col))
+        if (ColorUtility.TryParseHtmlString(hex, out col))
         {
             camera.backgroundColor = col;
             bgColorImg.color = col;

@@ -32,8 +32,8 @@ public class UIGameOver : UIMenu
 
         // Levels are shown counting from 1.
         levelCounter.Init(appController.GetPlayerLevel() + 1);
-        bool c = appController.coreGame.CanContinue() && DalmevanSauce.IsRewardedVideoAvailable();
-        continueBtn.SetActive(c);
+        bool canContinue = appController.coreGame.CanContinue() && DalmevanSauce.IsRewardedVideoAvailable();
+        continueBtn.SetActive(canContinue);
 
         continueBallCount.Init(appController.coreGame.coreDef.continueBallCount);
         // The continue countdown starts from this moment.
@@ -73,9 +73,9 @@ public class UIGameOver : UIMenu
     public void Continue()
     {
         // The game continues only when the callback reports that the advert was watched.
-        DalmevanSauce.ShowRewardedVideo(x =>
+        DalmevanSauce.ShowRewardedVideo(completed =>
         {
-            if (x)
+            if (completed)
                 appController.coreGame.Continue();
         });
     }

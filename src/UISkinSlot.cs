@@ -80,9 +80,9 @@ public abstract class UISkinSlot<SkinDefType> : UISkinSlotBase
 			{
 				app.GetSkinUnlockCompletionData(skinDef, out var numer, out var denom);
 				// Progress toward unlocking, e.g. 2 of 5 sets the gauge top anchor to 0.4.
-				var f = (float) numer / denom;
+				var progress = (float) numer / denom;
 				
-				gauge.anchorMax = new Vector2(1f, f);
+				gauge.anchorMax = new Vector2(1f, progress);
 				notif.SetActive(false);
 				
 				return false;
