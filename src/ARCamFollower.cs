@@ -36,8 +36,7 @@ public class ARCamFollower : MonoBehaviour
     {
         // The AR position is divided by cameraScale, so a scale of 2 moves the follower half as
         // far; a zero scale gives infinite coordinates.
-        Vector3 p = 1 / cameraScale * arCam.transform.position;
-        follower.transform.localPosition = p;
+        follower.transform.localPosition = 1 / cameraScale * arCam.transform.position;
         follower.transform.localRotation = arCam.transform.localRotation;
 
         followerCam.projectionMatrix = arCam.projectionMatrix;

@@ -214,7 +214,7 @@ public class AdsManagerInfo : MonoBehaviour
         {
             // Without the native layer, a video request is answered at once with success so the
             // reward still fires; other commands are ignored.
-            string cmd = "";
+            string cmd;
             if (dic.TryGetValue("cmd", out cmd))
             {
                 if (cmd == ADS_PLAY_CMD.PLAY_VIDEO.ToString())

@@ -32,7 +32,7 @@ public class FireModeButton : MonoBehaviour {
 		bool fire = appController.coreGame.OnFire;
 		// Progress shows remaining machine-gun balls while firing, otherwise the charge fraction,
 		// e.g. score 30 of 60 is 0.5.
-		float progress = (float) appController.coreGame.FireModeScore / appController.coreGame.CurrentFireModeDef.fireModeUnlockScore;
+		float progress;
 		
 		if (fire) {
 			progress = (float) appController.coreGame.MachineGunBallCount / appController.coreGame.coreDef.machineGunBallCount;

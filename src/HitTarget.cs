@@ -109,8 +109,7 @@ public class HitTarget : MonoBehaviour {
 			Vector3 s = transform.lossyScale;
 			// Scales the mass the body woke with, so every call gives the same: modifier 0.5,
 			// mass 2, scale 2 gives 8.
-			float m = coreDef.targetsMassModifier * baseMass * s.x * s.y * s.z;
-			body.mass = m;
+			body.mass = coreDef.targetsMassModifier * baseMass * s.x * s.y * s.z;
 		}
 	}
 
@@ -122,8 +121,7 @@ public class HitTarget : MonoBehaviour {
 			return;
 		
 		// Falling into a FallZone kills the target without counting as a hit.
-		FallZone fz = other.gameObject.GetComponent<FallZone>();
-		if (fz) {
+		if (other.gameObject.GetComponent<FallZone>()) {
 			Explode(false);
 		}
 	}

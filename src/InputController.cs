@@ -11,7 +11,6 @@ public class InputController : MonoBehaviour {
 	private void Update () {
 		// A press aims and throws on the same frame, unless the UI blocks it.
 		if (Input.GetMouseButtonDown(0) && !UIUtils.IsInputBlocked(Input.mousePosition)) {
-			Vector2 ip = Input.mousePosition;
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);			
 			core.Aim(ray.direction);
 			core.Throw(ray.direction);

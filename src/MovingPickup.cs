@@ -59,8 +59,7 @@ public class MovingPickup : MonoBehaviour
         // Facing is turned toward the target at no more than maxDegreRotationPerSec, for example
         // 90 degrees a second.
         var realTargetRot = Quaternion.LookRotation(currentTarget - transform.position, Vector3.up);
-        var currRot = Quaternion.RotateTowards(transform.rotation, realTargetRot, maxDegreRotationPerSec * Time.deltaTime);
-        transform.rotation = currRot;
+        transform.rotation = Quaternion.RotateTowards(transform.rotation, realTargetRot, maxDegreRotationPerSec * Time.deltaTime);
     }
 
     private void GetNextTarget()

@@ -17,8 +17,7 @@ public class Randomizer : MonoBehaviour
         // A missing def or an empty list leaves the rotation unchanged.
         if (def != null && def.possibleRotations.Length > 0)
         {
-            var rot = def.possibleRotations[Random.Range(0, def.possibleRotations.Length)];
-            transform.rotation = Quaternion.Euler(rot);
+            transform.rotation = Quaternion.Euler(def.possibleRotations[Random.Range(0, def.possibleRotations.Length)]);
         }
     }
 
@@ -27,8 +26,7 @@ public class Randomizer : MonoBehaviour
     {
         if (def != null && def.possiblePositions.Length > 0)
         {
-            var newPos = def.possiblePositions[Random.Range(0, def.possiblePositions.Length)];
-            transform.position = newPos;
+            transform.position = def.possiblePositions[Random.Range(0, def.possiblePositions.Length)];
         }
     }
 

@@ -57,7 +57,7 @@ public class UIGameOver : UIMenu
             // this object, not once for each loss.
             if (failNum == 0)
             {
-                AdsManagerInfo.Instance.AddInsertScreenAds(new System.Action(() => { }));
+                AdsManagerInfo.Instance.AddInsertScreenAds(() => { });
                 failNum++;
             }
 

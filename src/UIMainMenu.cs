@@ -129,7 +129,7 @@ public class UIMainMenu : UIMenu
 	{
 		skinButtonNotif.SetActive(appController.HasAnyNewSkin());
 		// Fraction of skins unlocked, e.g. 3 of 12 gives a fill of 0.25.
-		skinButtonGauge.fillAmount = (float) appController.GetUnlockedSkinsCount () / (float) appController.GetTotalSkinsCount ();
+		skinButtonGauge.fillAmount = (float) appController.GetUnlockedSkinsCount () / appController.GetTotalSkinsCount ();
 	}
 
 	public void OpenChallengs() {
@@ -153,7 +153,7 @@ public class UIMainMenu : UIMenu
 			
 			// The dot needs both an unlocked group and an unseen one.
 			challengesButtonNotif.SetActive (hasAny && appController.HasAnyChallengeGroupUnSeen ());
-			challengesButtonGauge.fillAmount = (float)appController.GetCompletedChallengesCount () / (float)appController.GetTotalChallengesCount ();
+			challengesButtonGauge.fillAmount = (float)appController.GetCompletedChallengesCount () / appController.GetTotalChallengesCount ();
 		}
 	}
 	

@@ -62,9 +62,7 @@ public abstract class UISkinSlot<SkinDefType> : UISkinSlotBase
 	{
 		if (skinDef == null)
 		{
-			var isCurr = IsCurrent(app);
-			
-			animator.SetBool("Current", isCurr);
+			animator.SetBool("Current", IsCurrent(app));
 			animator.SetBool("Unlocked", true);
 			notif.SetActive(false);
 			
@@ -89,9 +87,7 @@ public abstract class UISkinSlot<SkinDefType> : UISkinSlotBase
 			}
 			else
 			{
-				var isCurr = IsCurrent(app);
-				
-				animator.SetBool("Current", isCurr);
+				animator.SetBool("Current", IsCurrent(app));
 				notif.SetActive(IsNew(app));
 				
 				return true;

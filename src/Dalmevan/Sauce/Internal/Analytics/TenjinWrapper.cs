@@ -38,7 +38,6 @@ namespace Dalmevan.Sauce.Internal.Analytics
             int quantity = 1;
             // The cast from decimal to float may round prices with many digits.
             float unitPrice = (float)product.metadata.localizedPrice;
-            var payload = product.transactionID;
             // Google Play's payload is itself JSON holding the purchase data and its signature, so
             // it is parsed again.
             var googlePayload = JsonUtility.FromJson<GooglePayload>(receipt.Payload);
