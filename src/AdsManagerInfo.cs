@@ -221,7 +221,7 @@ public class AdsManagerInfo : MonoBehaviour
                 {
                     Dictionary<string, string> redic = new Dictionary<string, string>();
                     redic.Add("cmd", ADS_PLAY_CMD.PLAY_ADS_SUCCESS.ToString());
-                    redic.Add("flag", "1");
+                    redic.Add(Const.FLAG, Const.FLAG_TRUE);
                     ReceiveJavaMessage(JsonConvert.SerializeObject(redic));
                 }
             }
@@ -261,10 +261,10 @@ public class AdsManagerInfo : MonoBehaviour
             {
                 case (int)ADS_PLAY_CMD.PLAY_ADS_SUCCESS:
                     {
-                        itemDic.TryGetValue("flag", out flag);
+                        itemDic.TryGetValue(Const.FLAG, out flag);
                         // Only flag "1" counts as success; a missing flag leaves null and nothing
                         // fires.
-                        if (flag == "1")
+                        if (flag == Const.FLAG_TRUE)
                         {
                             ReceiveVideoReward();
                         }
@@ -272,8 +272,8 @@ public class AdsManagerInfo : MonoBehaviour
                     break;
                 case (int)ADS_PLAY_CMD.INSERTSCREEN_SUCCESS:
                     {
-                        itemDic.TryGetValue("flag", out flag);
-                        if (flag == "1")
+                        itemDic.TryGetValue(Const.FLAG, out flag);
+                        if (flag == Const.FLAG_TRUE)
                         {
                             ReceiveVideoReward();
                         }

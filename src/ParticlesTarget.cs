@@ -34,9 +34,9 @@ public class ParticlesTarget : MonoBehaviour
             {
                 if (Vector3.Distance(target, particle.position) > targetDistMax)
                 {
-                    // Dividing the unsigned seed by about 2^32 gives a fixed 0 to 1 value per
+                    // Dividing the unsigned seed by its largest value gives a fixed 0 to 1 value per
                     // particle, so each keeps the same speed every frame.
-                    float randomValue = particle.randomSeed / 4.2949673E+09f;
+                    float randomValue = particle.randomSeed / (float)uint.MaxValue;
                     float newSpeed = Mathf.Lerp(speedMin, speedMax, randomValue);
                     particle.position = Vector3.MoveTowards(particle.position, target, Time.deltaTime * newSpeed);
                     particles[i] = particle;
