@@ -259,7 +259,7 @@ public class AdsManagerInfo : MonoBehaviour
             string flag;
             switch (cmdid)
             {
-                case (int)ADS_PLAY_CMD.PLAY_ADS_SUCCESS:
+                case ADS_PLAY_CMD.PLAY_ADS_SUCCESS:
                     {
                         itemDic.TryGetValue(Const.FLAG, out flag);
                         // Only flag "1" counts as success; a missing flag leaves null and nothing
@@ -270,7 +270,7 @@ public class AdsManagerInfo : MonoBehaviour
                         }
                     }
                     break;
-                case (int)ADS_PLAY_CMD.INSERTSCREEN_SUCCESS:
+                case ADS_PLAY_CMD.INSERTSCREEN_SUCCESS:
                     {
                         itemDic.TryGetValue(Const.FLAG, out flag);
                         if (flag == Const.FLAG_TRUE)
