@@ -194,7 +194,7 @@ public class HitTarget : MonoBehaviour {
 			// Final hit activates the original pieces instead of copies.
 			Hit(true);
 		} else {
-			StartCoroutine(Destroy());
+			StartCoroutine(ShrinkAndDestroy());
 		}
 	}
 
@@ -220,7 +220,7 @@ public class HitTarget : MonoBehaviour {
 		CreativeAppController.Instance.TryPlayReplacedFx(hitFx, transform, transform.parent);
 	}
 
-	private IEnumerator Destroy () {
+	private IEnumerator ShrinkAndDestroy () {
 		// Shrinks uniformly from 1 to 0 over 2 seconds, e.g. 0.75 after 0.5 s, then destroys.
 		float shrinkDuration = 2f;		
 		float timeLeft = shrinkDuration;
